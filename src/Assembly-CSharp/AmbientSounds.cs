@@ -1,0 +1,1 @@
+public enum AmbientSounds {ISLAND,JUNGLE_DAY,JUNGLE_NIGHT,NONE}

@@ -1,0 +1,8 @@
+public enum BuildingState
+{
+	ERROR,
+	INVISIBLE,
+	INACTIVE,
+	IN_CONSTRUCTION,
+	FINISHED
+}

@@ -1,0 +1,5 @@
+public enum CanvasPosition
+{
+	Inventory,
+	BaseStorage
+}

@@ -1,0 +1,16 @@
+public enum CursorState
+{
+	Default,
+	Attack,
+	Wood,
+	Stone,
+	Iron,
+	Food,
+	Heal,
+	Revive,
+	AttackMove,
+	Interaction,
+	Plank,
+	CutStone,
+	Ingot
+}

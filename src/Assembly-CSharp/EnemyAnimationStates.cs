@@ -1,0 +1,11 @@
+public enum EnemyAnimationStates
+{
+	Walking,
+	Idle,
+	Die,
+	Attacking,
+	Eating,
+	Flying,
+	Ability,
+	None
+}

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public enum EnemySounds { EAT,BASIC_ATTACK,SPECIAL_ATTACK,FLYING,SPIT,SPIT_IMPACT,BEAR_STOMP_ROAR }

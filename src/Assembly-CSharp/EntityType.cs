@@ -1,0 +1,5 @@
+public enum EntityType
+{
+	Settler,
+	Enemy
+}

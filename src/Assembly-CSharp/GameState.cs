@@ -1,0 +1,7 @@
+public enum GameState
+{
+	Default,
+	Build,
+	Loadout,
+    TargetingAbillity
+}

@@ -1,0 +1,17 @@
+public enum GearType
+{
+	Machete,
+	Hammer,
+	Musket,
+	Mortar,
+	Axe,
+	PickAxe,
+	Backpack,
+	Medpack,
+	Armor,
+	WorkHammer,
+	Spit,
+	Invalid
+
+
+}

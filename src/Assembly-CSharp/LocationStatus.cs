@@ -1,0 +1,6 @@
+public enum LocationStatus
+{
+	ON_ISLAND,
+	IN_JUNGLE,
+	IN_ELEVATOR
+}

@@ -1,0 +1,9 @@
+public enum PanelType
+{
+	Construction,
+	Loadout,
+	Pause,
+	Lose,
+    Win,
+	INVALID
+}

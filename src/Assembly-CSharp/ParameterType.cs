@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ParameterType
+{
+	Float,
+	Bool,
+	Int,
+	Trigger
+}

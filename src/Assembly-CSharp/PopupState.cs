@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum PopupState
+{
+	Hidden,
+	SemihVisible,
+	Visible
+}

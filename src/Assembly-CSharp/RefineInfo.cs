@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct RefineInfo
+{
+	public ResourceType refineType;
+	public ResourceType resultType;
+	public int amountToRefine;
+	public int amountToRecieve;
+}

@@ -1,0 +1,6 @@
+public enum SkillTab
+{
+	Combat,
+	Gathering,
+	Healing
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RemoveOnMouseClick : MonoBehaviour 
+{
+    private void OnMouseDown()
+    {
+        Destroy(gameObject);
+    }
+}

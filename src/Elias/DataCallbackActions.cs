@@ -1,0 +1,10 @@
+namespace Elias
+{
+		public enum DataCallbackActions
+		{
+				Read = 1,
+				Seek,
+				Open,
+				Close
+		}
+}

@@ -1,0 +1,8 @@
+namespace Elias
+{
+		public enum Modes
+		{
+				Objective = 0x1,
+				Exploration = 0x2
+		}
+}

@@ -1,0 +1,9 @@
+namespace Elias
+{
+		public enum StingerProgressions
+		{
+				Sequential = 0,
+				Random,
+				Shuffle
+		}
+}

@@ -1,0 +1,9 @@
+namespace Elias
+{
+		public enum TrackType
+		{
+				AudioLoop = 1,
+				AudioStinger = 2
+		}
+
+}

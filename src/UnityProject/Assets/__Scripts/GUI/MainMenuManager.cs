@@ -1,0 +1,12 @@
+using UnityEngine.SceneManagement;
+using UnityEngine;
+
+public class MainMenuManager : MonoBehaviour
+{
+    public string gameSceneName = "SceneName";
+
+    public void StartGame()
+    {
+        SceneManager.LoadScene(1);
+    }
+}

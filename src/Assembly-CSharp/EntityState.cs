@@ -22,6 +22,7 @@ public enum EntityState
 	Ability,
 	Escape,
 	Knockback,
+	StandBefore,
     None
 
 }

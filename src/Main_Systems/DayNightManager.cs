@@ -346,7 +346,7 @@ public class DayNightManager : MonoBehaviour {
     }
 
     void UpdateAmbience() {
-        if(AmbientAudio.GetCurrent() != AmbientSounds.VILLAGE_AMBIENT) {
+        if(AmbientAudio.GetCurrent() != AmbientSounds.ISLAND) {
             if(currentTimeOfDay == TimeOfDay.Night) {
                 AmbientAudio.ChangeAmbience(AmbientSounds.JUNGLE_NIGHT, 2);
             } else if(currentTimeOfDay == TimeOfDay.Day) {

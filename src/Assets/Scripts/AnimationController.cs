@@ -10,7 +10,7 @@ public class AnimationController : MonoBehaviour
 	//Change the equiped weapon
 	public void SetSettlerWeapon(GearType weapon)
 	{
-		if (weapon > GearType.RangedWeapon)
+		if (weapon > GearType.Mortar)
 		{
 			Debug.LogError("This settler is trying to use an invalid weapon.");
 		}

@@ -171,20 +171,20 @@ public class IslandEnemySpawner : MonoBehaviour
 	}
 }
 [Serializable]
-public class EnemySquad
+public class EnemyGroup
 {
-	public GameObject enemyPrefab;
+	public GameObject EnemyPrefab;
 	public int count;
 }
 
 [Serializable]
-public class IslandEnemyWave
+public class EnemyWave
 {
-	public List<EnemySquad> enemySquads;
+	public List<EnemyGroup> enemyGroups;
 
 	[HideInInspector]
 	public int squadItr;
-	EnemySquad currentSquad;
+	EnemyGroup currentSquad;
 	int enemyCounter;
 	[HideInInspector]
 	public bool waveDone;
@@ -192,7 +192,7 @@ public class IslandEnemyWave
 	public float enemyInterval = 1.0f;
 	public float waitTime = 5.0f;
 
-	public void SetCurrentSquad(EnemySquad squad)
+	public void SetCurrentSquad(EnemyGroup squad)
 	{
 		currentSquad = squad;
 	}
@@ -204,17 +204,17 @@ public class IslandEnemyWave
 	}
 	public GameObject GetNextEnemy()
 	{
-		currentSquad = enemySquads[squadItr];
+		currentSquad = enemyGroups[squadItr];
 		if (enemyCounter >= currentSquad.count)
 		{
 			squadItr++;
-			if (squadItr >= enemySquads.Count)
+			if (squadItr >= enemyGroups.Count)
 			{
 				waveDone = true;
 			}
 		}
 		enemyCounter++;
-		GameObject enemy = currentSquad.enemyPrefab;
+		GameObject enemy = currentSquad.EnemyPrefab;
 		Debug.Log("squadItr: "  + squadItr);
 		Debug.Log("enemyCounter: " + enemyCounter);
 		return enemy;

@@ -140,7 +140,7 @@ public class Settler : Entity
 
     private void FogOfWarClearing()
     {
-        if (this.locationStatus == EntityLocationStatus.World)
+        if (this.locationStatus == LocationStatus.IN_JUNGLE)
         {
             fogOfWar.SetFogOfWarAlpha(this.gameObject.transform.position, forOfWarViewRadius, fogOfWarNewAlpha);
         }

@@ -77,7 +77,7 @@ public class SelectionController : MonoBehaviour {
 
 	void OnGUI()
 	{
-		if(GameManager.GetGameState() != GameState.Play)
+		if(GameManager.GetGameState() != GameState.Default)
 		{
 			return;
 		}

@@ -56,7 +56,7 @@ public class FlyingItemManager : MonoBehaviour {
 	
 	}
 
-	public void SpawnItem(ResourceType typeToSpawn, Vector3 spawnPositionWorld, CanvasPosition targetPoint, float timeDelay) {
+	public void SpawnItem(ResourceType typeToSpawn, Vector3 spawnPositionWorld, CanvasPosition targetPoint, float timeDelay = 0) {
 		Vector3 spawnPosition = Camera.main.WorldToScreenPoint(spawnPositionWorld);
 		spawnPosition.z = 0f;
 

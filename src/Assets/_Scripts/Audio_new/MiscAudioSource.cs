@@ -78,6 +78,14 @@ public enum MiscSounds
 
     UI_CLICK,
     UI_CLICK_ABILITY,
+    UI_CLICKFAIL,
+
+    EAT_FOOD,
+    ELEVATOR_LEVER,
+    BEAR_SPAWN,
+    ROOSTER,
+    BUILDINGS_UNLOCKED,
+    DEATHS_SCREEN,
 
     // AMBIENT
 

@@ -82,7 +82,7 @@ public class SettlerSelection : MonoBehaviour
 		RemoveNullSettlers ();
 
 		currentCursorState = CursorState.Default;
-		if (!GameManager.MouseOverUI && GameManager.GetGameState() == GameState.GAMEPLAY) {
+		if (!GameManager.MouseOverUI && GameManager.GetGameState() == GameState.Default) {
 			OrderSelectedSettlersWithCursorChange ();
 		}
 

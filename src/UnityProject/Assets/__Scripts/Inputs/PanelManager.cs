@@ -88,7 +88,7 @@ public class PanelManager : MonoBehaviour {
     /// </summary>
     public void SwitchToConstructionPanel()
     {
-        if (cameraSwitch != null && cameraSwitch.locationStatus != LocationStatus.Ouside)
+        if (cameraSwitch != null && cameraSwitch.locationStatus != LocationStatus.ON_ISLAND)
         {
             return;
         }

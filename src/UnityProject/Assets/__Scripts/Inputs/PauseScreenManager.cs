@@ -12,7 +12,7 @@ public class PauseScreenManager : MonoBehaviour
     }
     private void Update()
     {
-        if (GameManager.GetGameState() != GameState.PLAYING)
+        if (GameManager.GetGameState() != GameState.Default)
         {
             return;
         }

@@ -78,7 +78,7 @@ public class State_Settler_Elevator : State<Settler>
             m_elevator.RemoveSettler(settler.elevatorSlotIndex);
             settler.transform.position = m_elevator.GetExitSpot();
             m_inElevator = false;
-            if (m_elevator.GetStatus() == ElevatorStatus.ON_FLOOR)
+            if (m_elevator.GetStatus() == ElevatorStatus.IN_JUNGLE)
             {
                 settler.locationStatus = LocationStatus.IN_JUNGLE;
             }

@@ -53,7 +53,7 @@ public class State_Enemy_Combat : State<Enemy> {
         // If we can no longer pay attention to our current target, and it is because of being Out of the jungle - move us back
         if (!enemy.IsAValidTarget(settler))
         {
-            if (enemy.locationStatus == LocationStatus.IN_TEMPLE)
+            if (enemy.locationStatus == LocationStatus.ON_ISLAND)
             {
                 if (enemy.stolenFoodMesh.activeSelf)
                 {

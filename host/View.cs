@@ -1,0 +1,55 @@
+// The printed screen: what a player would see of the running scene.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class View
+{
+	static string V(Vector3 p) { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", p.x, p.y, p.z); }
+
+	public static void Print(TextWriter o)
+	{
+		o.WriteLine("scene: " + Engine.sceneName);
+		if (Engine.sceneName != "GameScene")
+		{
+			foreach (Button b in Object.FindObjectsOfType<Button>()) o.WriteLine("button: " + b.name);
+			return;
+		}
+		o.WriteLine("game state: " + GameManager.GetGameState());
+		DayNightManager day = DayNightManager.instance;
+		GUIManager gui = GUIManager.instance;
+		if (day != null)
+			o.WriteLine("day {0}, {1}, slider {2:0.00} ({3})", day.currentDay, day.currentTimeOfDay, gui.dayNightSlider.value,
+				gui.dayNightSlider.image != null && gui.dayNightSlider.image.sprite != null ? gui.dayNightSlider.image.sprite.name : "");
+		GUI_Inventory s = gui.storageInventory;
+		o.WriteLine("base storage: food {0}, wood {1}, stone {2}, ore {3}, plank {4}, slab {5}, ingot {6}", s.stat_food.stat.text, s.stat_wood.stat.text,
+			s.stat_stone.stat.text, s.stat_ore.stat.text, s.stat_plank.stat.text, s.stat_slab.stat.text, s.stat_ingot.stat.text);
+		SettlerSelection selection = Object.FindObjectOfType<SettlerSelection>();
+		o.WriteLine("selected: " + string.Join(", ", selection.selectedSettlers.Where(x => x != null).Select(Name)));
+		foreach (Settler x in Object.FindObjectsOfType<Settler>())
+			o.WriteLine("settler {0}: {1} {2} {3} health {4}/{5} carrying [{6}] hand {7} body {8}", Name(x), x.locationStatus, V(x.transform.position),
+				x.currentStateName, x.health, x.maxHealth, string.Join(", ", x.storage.items.Select(i => i.type + " " + i.amount)),
+				x.handItem != null ? x.handItem.type.ToString() : "-", x.bodyItem != null ? x.bodyItem.type.ToString() : "-");
+		foreach (Enemy e in Object.FindObjectsOfType<Enemy>().Where(e => !e.IsDead()))
+			o.WriteLine("enemy {0}: {1} {2} {3} health {4}/{5}", e.name, e.locationStatus, V(e.transform.position), e.currentStateName, e.health, e.maxHealth);
+		foreach (Building b in Object.FindObjectsOfType<Building>())
+			o.WriteLine("building {0}: {1}", b.name, b.m_state);
+		o.WriteLine("panel: " + gui.panelManager.GetCurrentType());
+		foreach (GUI_NotificationPanel n in Object.FindObjectsOfType<GUI_NotificationPanel>())
+			o.WriteLine("notification: " + string.Join(" ", n.GetComponentsInChildren<Text>().Select(t => t.text)));
+		foreach (GUI.Drawing d in GUI.drawn) o.WriteLine("tooltip: " + d);
+		TutorialManager tutorial = Object.FindObjectOfType<TutorialManager>();
+		if (tutorial != null) o.WriteLine("tutorial: " + tutorial.currentState);
+		o.WriteLine("cursor: " + (Cursor.current != null ? Cursor.current.name : "default"));
+		o.WriteLine("music: " + (MusicManager.instance != null ? MusicManager.instance.eliasPlayer.activePreset : ""));
+		GUI_DisplayFood food = Object.FindObjectOfType<GUI_DisplayFood>();
+		if (food != null) o.WriteLine("food bar: " + food.GetComponentsInChildren<GUI_Food>().Length);
+	}
+
+	static string Name(Settler x)
+	{
+		SettlerInfo info = x.GetComponent<SettlerInfo>();
+		return info != null && !string.IsNullOrEmpty(info.name) ? info.name : x.gameObject.name;
+	}
+}

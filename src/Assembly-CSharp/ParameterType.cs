@@ -1,9 +1,0 @@
-using UnityEngine;
-
-public enum ParameterType
-{
-	Float,
-	Bool,
-	Int,
-	Trigger
-}

@@ -1,8 +1,0 @@
-using UnityEngine;
-
-public enum PopupState
-{
-	Hidden,
-	SemihVisible,
-	Visible
-}

@@ -1,6 +1,0 @@
-public enum SkillTab
-{
-	Combat,
-	Gathering,
-	Healing
-}

@@ -1,0 +1,5 @@
+public enum CameraLocation
+{
+	CAMP,
+	JUNGLE
+}

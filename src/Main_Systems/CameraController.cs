@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CameraController : MonoBehaviour {
+
+    public Camera islandCamera;
+    public Camera jungleCamera;
+}

@@ -652,9 +652,9 @@ partial class GameScene
 			building.buildingsToUnlock.Add(BuildingType.Blacksmith);
 		if (type == BuildingType.Blacksmith || type == BuildingType.Loadout)
 			building.buildLimitCount = 1;
-		string unlocker = type == BuildingType.Blacksmith ? "Smeltery" : "Tower";
+		string unlock = type == BuildingType.Tower ? "bring resources to the base storage" : type == BuildingType.Blacksmith ? "finish a Smeltery" : "finish a Tower";
 		building.unlockedTooltip = type + "\nCost: " + costs;
-		building.lockedTooltip = type + "\nLocked: finish a " + unlocker + " first.";
+		building.lockedTooltip = type + "\nLocked: " + unlock + " first.";
 		tooltip.textTooltip = building.unlockedTooltip;
 		button.onClick.AddListener(building.OnButtonClick);
 		GuiPointer(go, EventTriggerType.PointerEnter, building.OnButtonHover);

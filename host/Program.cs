@@ -87,7 +87,7 @@ public static class Host
 				case "hover":
 				case "leave":
 					GameObject target = Named(arg);
-					if (target == null || (w[0] == "button" && target.GetComponent<Button>() == null)) { output.WriteLine("error: no " + (w[0] == "button" ? "button " : "object ") + arg); return; }
+					if (target == null) { output.WriteLine("error: no object " + arg); return; }
 					EventSystem.SendPointer(target, w[0] == "button" ? EventTriggerType.PointerClick : w[0] == "hover" ? EventTriggerType.PointerEnter : EventTriggerType.PointerExit);
 					Engine.Step(FrameTime);
 					return;

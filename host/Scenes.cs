@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 static class Scenes
 {
-	// The main menu: its manager and the Start button (button StartButton).
+	// The main menu: its manager and the Start button (button Start).
 	public static void MainMenu()
 	{
 		MainCamera("Main Camera", Vector3.up * 30f);
@@ -13,7 +13,7 @@ static class Scenes
 		MainMenuManager manager = new GameObject("MainMenuManager").AddComponent<MainMenuManager>();
 		manager.gameSceneName = "GameScene";
 		var canvas = new GameObject("Canvas", typeof(RectTransform));
-		var start = new GameObject("StartButton", typeof(RectTransform));
+		var start = new GameObject("Start", typeof(RectTransform));
 		start.transform.SetParent(canvas.transform, false);
 		((RectTransform)start.transform).anchoredPosition = new Vector2(640f, 360f);
 		Image image = start.AddComponent<Image>();

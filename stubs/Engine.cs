@@ -14,6 +14,9 @@ namespace UnityEngine
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Behaviour> behaviours = new List<Behaviour>();
+		internal static readonly List<Component> engineComponents = new List<Component>();
+		static readonly Dictionary<Type, bool> engineTypes = new Dictionary<Type, bool>();
+		static readonly Dictionary<Type, List<Component>> byType = new Dictionary<Type, List<Component>>();
 		internal static readonly List<KeyValuePair<float, Object>> destroyQueue = new List<KeyValuePair<float, Object>>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
@@ -75,6 +78,13 @@ namespace UnityEngine
 			if (c is Transform && go.transform == null) go.SetTransform((Transform)c);
 			else go.components.Add(c);
 			if (c is Behaviour) behaviours.Add((Behaviour)c);
+			bool works;
+			if (!engineTypes.TryGetValue(type, out works))
+				engineTypes[type] = works = type.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Any(m => m.Name.StartsWith("Engine") && m.DeclaringType != typeof(Component));
+			if (works) engineComponents.Add(c);
+			List<Component> same;
+			if (!byType.TryGetValue(type, out same)) byType[type] = same = new List<Component>();
+			same.Add(c);
 			return c;
 		}
 
@@ -149,6 +159,14 @@ namespace UnityEngine
 
 		internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
 		{
+			if (typeof(Component).IsAssignableFrom(type) || type.IsInterface)
+			{
+				foreach (var pair in byType.ToArray())
+					if (type.IsAssignableFrom(pair.Key))
+						foreach (Component c in pair.Value.ToArray())
+							if (!c.destroyed && (includeInactive || c.gameObject.activeInHierarchy)) yield return c;
+				yield break;
+			}
 			foreach (GameObject g in objects.ToArray())
 			{
 				if (g.destroyed || (!includeInactive && !g.activeInHierarchy)) continue;
@@ -159,10 +177,10 @@ namespace UnityEngine
 		}
 
 		// ---- messages by reflection ----
-		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static MethodInfo FindMethod(Type type, string name, int args)
 		{
-			string key = type.FullName + ":" + name + ":" + args;
+			var key = (type, name, args);
 			MethodInfo m;
 			if (methodCache.TryGetValue(key, out m)) return m;
 			for (Type t = type; t != null && m == null; t = t.BaseType)
@@ -215,7 +233,7 @@ namespace UnityEngine
 			{
 				fixedClock -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
-				ForEachBehaviour("FixedUpdate");
+				ForEachBehaviour(0);
 				foreach (Component c in LiveComponents()) c.EngineFixedStep();
 			}
 			Time.deltaTime = frameDelta;
@@ -227,14 +245,14 @@ namespace UnityEngine
 				var mb = b as MonoBehaviour;
 				if (mb != null && !mb.started && Runs(mb)) { mb.started = true; Call(mb, "Start"); }
 			}
-			ForEachBehaviour("Update");
+			ForEachBehaviour(1);
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (Component c in LiveComponents()) c.EngineUpdate();
 			afterUpdate?.Invoke();
-			ForEachBehaviour("LateUpdate");
+			ForEachBehaviour(2);
 			GUI.BeginFrame();
-			ForEachBehaviour("OnGUI");
+			ForEachBehaviour(3);
 			RunCoroutines(true);
 			endOfFrame?.Invoke();
 
@@ -242,6 +260,8 @@ namespace UnityEngine
 				if (d.Key <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Value); }
 			objects.RemoveAll(g => g.destroyed);
 			behaviours.RemoveAll(b => b.destroyed);
+			engineComponents.RemoveAll(c => c.destroyed);
+			foreach (List<Component> same in byType.Values) same.RemoveAll(c => c.destroyed);
 			if (pendingScene >= 0) LoadScene(pendingScene);
 		}
 
@@ -249,18 +269,29 @@ namespace UnityEngine
 
 		static IEnumerable<Component> LiveComponents()
 		{
-			foreach (GameObject g in objects.ToArray())
-				if (!g.destroyed && g.activeInHierarchy)
-					foreach (Component c in g.components.ToArray())
-						if (!c.destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled)) yield return c;
+			foreach (Component c in engineComponents.ToArray())
+				if (!c.destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled) && c.gameObject.activeInHierarchy) yield return c;
 		}
 
-		static void ForEachBehaviour(string message)
+		// The per-frame messages, bound once per behaviour as delegates.
+		internal static readonly string[] frameMessages = { "FixedUpdate", "Update", "LateUpdate", "OnGUI" };
+		static readonly Action absent = () => { };
+		static void ForEachBehaviour(int message)
 		{
 			foreach (Behaviour b in behaviours.ToArray())
 			{
 				var mb = b as MonoBehaviour;
-				if (mb != null && mb.started && Runs(mb)) Call(mb, message);
+				if (mb == null || !mb.started || !Runs(mb)) continue;
+				if (mb.frameCalls == null) mb.frameCalls = new Action[frameMessages.Length];
+				Action call = mb.frameCalls[message];
+				if (call == null)
+				{
+					MethodInfo m = FindMethod(mb.GetType(), frameMessages[message], 0);
+					mb.frameCalls[message] = call = m == null || m.ReturnType != typeof(void) ? absent : (Action)Delegate.CreateDelegate(typeof(Action), mb, m);
+				}
+				if (call == absent) continue;
+				try { call(); }
+				catch (Exception e) { Debug.LogException(e); }
 			}
 		}
 
@@ -272,7 +303,7 @@ namespace UnityEngine
 				if (i.due > Time.time || !invokes.Contains(i)) continue;
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
 				if (i.rate > 0f) i.due += i.rate; else invokes.Remove(i);
-				if (i.owner.gameObject.activeInHierarchy) Call(i.owner, i.method);
+				Call(i.owner, i.method);
 			}
 		}
 

@@ -214,6 +214,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool started;
+		[NonSerialized] internal Action[] frameCalls;
 		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
 		public static void print(object message) { Debug.Log(message); }

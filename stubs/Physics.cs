@@ -102,11 +102,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				Vector3 h = size * 0.5f;
-				var result = new Bounds(transform.TransformPoint(center), Vector3.zero);
-				for (int i = 0; i < 8; i++)
-					result.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
-				return result;
+				// The box's rotated half-axes, summed by absolute value, give the extents of its axis-aligned bounds.
+				Vector3 h = Vector3.Scale(size * 0.5f, transform.lossyScale);
+				Quaternion r = transform.rotation;
+				Vector3 x = r * new Vector3(h.x, 0f, 0f), y = r * new Vector3(0f, h.y, 0f), z = r * new Vector3(0f, 0f, h.z);
+				var extents = new Vector3(Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x), Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y), Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
+				return new Bounds(transform.TransformPoint(center), extents * 2f);
 			}
 		}
 	}

@@ -39,6 +39,7 @@ namespace UnityEngine
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
+			if (p != null && p.IsChildOf(this)) return;
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
 			bool was = gameObject.activeInHierarchy;
 			if (m_Parent != null) m_Parent.children.Remove(this);

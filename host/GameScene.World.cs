@@ -14,7 +14,7 @@
 //   Dictionary<ResourceType, GameObject> itemPrefabs   collectable item prefab per resource type (all seven types)
 //   GameObject beetlePrefab, spitterPrefab, bearPrefab   enemy prefabs (Enemy on the root)
 //   List<Enemy> jungleEnemies      enemies standing in the jungle at start
-//   List<BeetleSpawner> beetleSpawners   jungle spawners: [0] near the elevator's jungle stop, [1] and [2] far off both cameras' views
+//   List<BeetleSpawner> beetleSpawners   jungle spawners: [0] near the elevator's jungle stop (15 m, in the jungle camera's view), [1] and [2] far off both cameras' views
 //   IslandEnemySpawner islandEnemySpawner   built here with its SpawnPoint children: nights -> waves -> groups of the enemy prefabs
 //   Dictionary<BuildingType, Building> buildingPrefabs   one building prefab per BuildingType (10)
 //   GameObject pathfindingObject; Grid grid; Pathfinding pathfinding   the object named "Pathfinding" over the island
@@ -662,7 +662,7 @@ partial class GameScene
 		Resources(jungle, jungleCenter, ResourceType.Ore, 5, 52f, 15f, 56f, 18f);
 		Resources(jungle, jungleCenter, ResourceType.Food, 4, 40f, 20f);
 
-		beetleSpawners.Add(Spawner(At(jungleCenter, 60f, 32f)));
+		beetleSpawners.Add(Spawner(At(jungleCenter, 30f, 15f)));
 		beetleSpawners.Add(Spawner(At(jungleCenter, 110f, 110f)));
 		beetleSpawners.Add(Spawner(At(jungleCenter, -110f, -110f)));
 

@@ -1,0 +1,25 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// Plays typed host commands, as a player at the console would, and gives back what the host printed.
+static class Session
+{
+	public static string Play(int scene, params string[] commands)
+	{
+		Host.Start(scene);
+		return Then(commands);
+	}
+
+	public static string Then(params string[] commands)
+	{
+		var output = new StringWriter();
+		foreach (string c in commands) Host.Run(c, output);
+		return output.ToString();
+	}
+
+	public static T Find<T>(System.Func<T, bool> where) where T : Object
+	{
+		return Object.FindObjectsOfType<T>().First(where);
+	}
+}

@@ -14,13 +14,15 @@ public static class View
 		if (Engine.sceneName != "GameScene")
 		{
 			foreach (Button b in Object.FindObjectsOfType<Button>()) o.WriteLine("button: " + b.name);
+			foreach (Collider c in Object.FindObjectsOfType<Collider>()) o.WriteLine("object {0}: {1}", c.name, V(c.transform.position));
+			foreach (NavMeshAgent a in Object.FindObjectsOfType<NavMeshAgent>()) o.WriteLine("agent {0}: {1}", a.name, V(a.transform.position));
 			return;
 		}
 		o.WriteLine("game state: " + GameManager.GetGameState());
 		DayNightManager day = DayNightManager.instance;
 		GUIManager gui = GUIManager.instance;
 		if (day != null)
-			o.WriteLine("day {0}, {1}, slider {2:0.00} ({3})", day.currentDay, day.currentTimeOfDay, gui.dayNightSlider.value,
+			o.WriteLine("{0}, {1}, slider {2:0.00} ({3})", gui.daysSurvived.text, day.currentTimeOfDay, gui.dayNightSlider.value,
 				gui.dayNightSlider.image != null && gui.dayNightSlider.image.sprite != null ? gui.dayNightSlider.image.sprite.name : "");
 		GUI_Inventory s = gui.storageInventory;
 		o.WriteLine("base storage: food {0}, wood {1}, stone {2}, ore {3}, plank {4}, slab {5}, ingot {6}", s.stat_food.stat.text, s.stat_wood.stat.text,
@@ -33,18 +35,30 @@ public static class View
 				x.handItem != null ? x.handItem.type.ToString() : "-", x.bodyItem != null ? x.bodyItem.type.ToString() : "-");
 		foreach (Enemy e in Object.FindObjectsOfType<Enemy>().Where(e => !e.IsDead()))
 			o.WriteLine("enemy {0}: {1} {2} {3} health {4}/{5}", e.name, e.locationStatus, V(e.transform.position), e.currentStateName, e.health, e.maxHealth);
+		foreach (Elevator el in Object.FindObjectsOfType<Elevator>())
+			o.WriteLine("elevator: {0} {1} riders [{2}]", el.GetStatus(), V(el.elevatorMovable.position), string.Join(", ", el.GetSettlers().Select(Name)));
 		foreach (Building b in Object.FindObjectsOfType<Building>())
-			o.WriteLine("building {0}: {1}", b.name, b.m_state);
+			o.WriteLine("building {0}: {1} {2}", b.name, b.m_state, V(b.transform.position));
 		o.WriteLine("panel: " + gui.panelManager.GetCurrentType());
 		foreach (GUI_NotificationPanel n in Object.FindObjectsOfType<GUI_NotificationPanel>())
 			o.WriteLine("notification: " + string.Join(" ", n.GetComponentsInChildren<Text>().Select(t => t.text)));
 		foreach (GUI.Drawing d in GUI.drawn) o.WriteLine("tooltip: " + d);
 		TutorialManager tutorial = Object.FindObjectOfType<TutorialManager>();
 		if (tutorial != null) o.WriteLine("tutorial: " + tutorial.currentState);
-		o.WriteLine("cursor: " + (Cursor.current != null ? Cursor.current.name : "default"));
+		o.WriteLine("cursor: " + CursorName());
 		o.WriteLine("music: " + (MusicManager.instance != null ? MusicManager.instance.eliasPlayer.activePreset : ""));
 		GUI_DisplayFood food = Object.FindObjectOfType<GUI_DisplayFood>();
 		if (food != null) o.WriteLine("food bar: " + food.GetComponentsInChildren<GUI_Food>().Length);
+	}
+
+	// The cursor SettlerSelection set: its CursorState, or deny.
+	static string CursorName()
+	{
+		SettlerSelection selection = Object.FindObjectOfType<SettlerSelection>();
+		if (Cursor.current == null || selection == null) return "default";
+		if (Cursor.current == selection.denyTexture) return "deny";
+		CursorSprite c = selection.cursorSprites.FirstOrDefault(x => x.mouseTexture == Cursor.current);
+		return c != null ? c.cursorState.ToString() : Cursor.current.name;
 	}
 
 	static string Name(Settler x)

@@ -48,6 +48,9 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { floats[name] = value; }
 		public void SetTrigger(string name) { triggers.Add(name); }
 		public void ResetTrigger(string name) { triggers.Remove(name); }
+		public bool GetBool(string name) { return Bool(name); }
+		public int GetInteger(string name) { int v; ints.TryGetValue(name, out v); return v; }
+		public float GetFloat(string name) { float v; floats.TryGetValue(name, out v); return v; }
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
 		{

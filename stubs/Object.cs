@@ -21,7 +21,8 @@ namespace UnityEngine
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
 		public override int GetHashCode() { return id; }
 
-		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+		// A component made with new has no GameObject: like a destroyed object, it counts as null.
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed || (o is Component && ((Component)o).go == null); }
 		public static bool operator ==(Object a, Object b)
 		{
 			bool an = IsNull(a), bn = IsNull(b);

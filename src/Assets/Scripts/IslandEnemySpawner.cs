@@ -205,15 +205,16 @@ public class EnemyWave
 	public GameObject GetNextEnemy()
 	{
 		currentSquad = enemyGroups[squadItr];
+		enemyCounter++;
 		if (enemyCounter >= currentSquad.count)
 		{
 			squadItr++;
+			enemyCounter = 0;
 			if (squadItr >= enemyGroups.Count)
 			{
 				waveDone = true;
 			}
 		}
-		enemyCounter++;
 		GameObject enemy = currentSquad.EnemyPrefab;
 		Debug.Log("squadItr: "  + squadItr);
 		Debug.Log("enemyCounter: " + enemyCounter);

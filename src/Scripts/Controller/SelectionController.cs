@@ -70,7 +70,7 @@ public class SelectionController : MonoBehaviour {
 	
 	void Update () 
 	{
-		if (Input.GetMouseButton (0) == false) {
+		if (Input.GetMouseButton (0) == false && Input.GetMouseButtonUp (0) == false) {
 			mouseHeldTimer = 0f;
 		}
 	}

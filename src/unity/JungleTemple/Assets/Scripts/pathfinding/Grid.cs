@@ -102,8 +102,8 @@ public class Grid : MonoBehaviour {
 
     public Node NodeFromWorldPoint(Vector3 worldPosition)
     {
-        float percentX = (worldPosition.x + m_gridWorldSize.x / 2) / m_gridWorldSize.x;
-        float percentY = (worldPosition.z + m_gridWorldSize.y / 2) / m_gridWorldSize.y;
+        float percentX = (worldPosition.x - transform.position.x + m_gridWorldSize.x / 2) / m_gridWorldSize.x;
+        float percentY = (worldPosition.z - transform.position.z + m_gridWorldSize.y / 2) / m_gridWorldSize.y;
 
         percentX = Mathf.Clamp01(percentX);
         percentY = Mathf.Clamp01(percentY);

@@ -464,13 +464,15 @@ partial class GameScene
 		return tree;
 	}
 
-	// A three-rank skill: a sprite per rank, and 10, 20, 30 percent where the skill has percentages.
+	// A three-rank skill: a sprite per rank (named rank1..rank3), and 10, 20, 30 percent where the skill has percentages.
 	static GUI_Skill Ranked(GUI_Skill skill)
 	{
 		for (int rank = 1; rank <= 3; rank++)
 		{
 			System.Reflection.FieldInfo sprite = skill.GetType().GetField("rank" + rank + "Sprite");
-			if (sprite != null) sprite.SetValue(skill, Art.Sprite());
+			Sprite art = Art.Sprite();
+			art.name = "rank" + rank;
+			if (sprite != null) sprite.SetValue(skill, art);
 			System.Reflection.FieldInfo percentage = skill.GetType().GetField("rank" + rank + "Percentage");
 			if (percentage != null) percentage.SetValue(skill, System.Convert.ChangeType(rank * 10, percentage.FieldType));
 		}
@@ -530,6 +532,7 @@ partial class GameScene
 	}
 
 	// Elevator: it is its own moving part; slots, floor middle and exit spot ride along; the stops stay.
+	// Two slots, fewer than the settlers, so a full elevator can be seen refusing one.
 	void BuildElevator(Vector3 islandStop, Vector3 jungleStop)
 	{
 		GameObject go = Place(islandRoot.transform, "Elevator", islandStop);
@@ -537,11 +540,7 @@ partial class GameScene
 		Box(go, new Vector3(4f, 0.5f, 4f), "Elevator");
 		elevator = go.AddComponent<Elevator>();
 		elevator.speed = 10f;
-		elevator.settlerSlots = new[]
-		{
-			Child(go.transform, "Slot0", -1f, 0f, -1f).transform, Child(go.transform, "Slot1", 1f, 0f, -1f).transform,
-			Child(go.transform, "Slot2", -1f, 0f, 1f).transform, Child(go.transform, "Slot3", 1f, 0f, 1f).transform
-		};
+		elevator.settlerSlots = new[] { Child(go.transform, "Slot0", -1f, 0f, -1f).transform, Child(go.transform, "Slot1", 1f, 0f, 1f).transform };
 		elevator.floorMiddle = Child(go.transform, "FloorMiddle").transform;
 		elevator.exitSpot = Child(go.transform, "ExitSpot", -4f, 0f, 0f).transform;
 		elevator.targetPointIsland = Place(islandRoot.transform, "ElevatorStop_Island", islandStop).transform;

@@ -29,6 +29,9 @@ public static class View
 			s.stat_stone.stat.text, s.stat_ore.stat.text, s.stat_plank.stat.text, s.stat_slab.stat.text, s.stat_ingot.stat.text);
 		SettlerSelection selection = Object.FindObjectOfType<SettlerSelection>();
 		o.WriteLine("selected: " + string.Join(", ", selection.selectedSettlers.Where(x => x != null).Select(Name)));
+		GUI_Inventory_Common carried = gui.bottomLeftInventory;
+		o.WriteLine("inventory: food {0}, wood {1}, stone {2}, ore {3}, load {4}/{5}", carried.stat_food.stat.text, carried.stat_wood.stat.text,
+			carried.stat_stone.stat.text, carried.stat_ore.stat.text, carried.capacityBar.slider.value, carried.capacityBar.slider.maxValue);
 		foreach (Settler x in Object.FindObjectsOfType<Settler>())
 			o.WriteLine("settler {0}: {1} {2} {3} health {4}/{5} carrying [{6}] hand {7} body {8}", Name(x), x.locationStatus, V(x.transform.position),
 				x.currentStateName, x.health, x.maxHealth, string.Join(", ", x.storage.items.Select(i => i.type + " " + i.amount)),
@@ -48,7 +51,19 @@ public static class View
 		o.WriteLine("cursor: " + CursorName());
 		o.WriteLine("music: " + (MusicManager.instance != null ? MusicManager.instance.eliasPlayer.activePreset : ""));
 		GUI_DisplayFood food = Object.FindObjectOfType<GUI_DisplayFood>();
-		if (food != null) o.WriteLine("food bar: " + food.GetComponentsInChildren<GUI_Food>().Length);
+		if (food != null)
+		{
+			GUI_Food[] icons = food.GetComponentsInChildren<GUI_Food>();
+			o.WriteLine("food bar: {0} ({1} glowing){2}", icons.Length, icons.Count(f => f.glowing), !food.starveParent.activeInHierarchy ? "" :
+				string.Format(System.Globalization.CultureInfo.InvariantCulture, ", starvation bar {0:0.00}{1}", food.starvationSlider.value, food.skullFire.activeInHierarchy ? ", skull fire" : ""));
+		}
+		if (gui.skillMenu != null && gui.skillMenu.activeInHierarchy)
+			o.WriteLine("skill menu: " + string.Join(", ", gui.skillMenu.GetComponentsInChildren<Button>().Select(b => b.name +
+				(b.image.sprite != null && b.image.sprite.name.StartsWith("rank") ? " " + b.image.sprite.name : "") + (b.interactable ? "" : " (off)"))));
+		GUI_GearSelection gear = gui.gearSelection;
+		if (gear != null && gear.gameObject.activeInHierarchy)
+			o.WriteLine("loadout: hand{0}, body{1}; {2}", gear.handLocked.gameObject.activeSelf ? " locked" : "", gear.bodyLocked.gameObject.activeSelf ? " locked" : "",
+				string.Join(" | ", new[] { gear.itemName, gear.itemType, gear.itemSpecial, gear.itemDescription }.Where(t => t.gameObject.activeInHierarchy && t.text != "").Select(t => t.text.Replace("\n", " "))));
 	}
 
 	// The cursor SettlerSelection set: its CursorState, or deny.

@@ -93,7 +93,7 @@ public class PanelManager : MonoBehaviour {
             return;
         }
 
-        if (GetCurrentType() != PanelType.INVALID)
+        if (GetCurrentType() == PanelType.INVALID)
         {
             SwitchPanel(PanelType.Construction);
         }

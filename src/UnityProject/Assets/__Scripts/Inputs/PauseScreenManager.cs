@@ -69,6 +69,7 @@ public class PauseScreenManager : MonoBehaviour
             parent.transform.BroadcastMessage("RESETGAME");
         }
 
+        paused = false;
         Time.timeScale = 1;
         SceneManager.LoadScene("MainMenuScene");
     }

@@ -72,14 +72,19 @@ partial class GameScene
 		ambient.jungle_nightSource = GuiSource(audio.transform, "Ambience_JungleNight");
 		ambient.islandSource = GuiSource(audio.transform, "Ambience_Island");
 		GameObject snapshots = GuiChild(audio.transform, "AudioSnapshotManager");
-		snapshots.AddComponent<AudioSource>().clip = Art.Clip("starving_ambience");
+		AudioSource starvingAmbience = snapshots.AddComponent<AudioSource>();
+		starvingAmbience.clip = Art.Clip("starving_ambience");
+		starvingAmbience.loop = true;
+		starvingAmbience.playOnAwake = false;
 		AudioSnapshotManager snapshotManager = snapshots.AddComponent<AudioSnapshotManager>();
-		snapshotManager.ambience_standard = GuiSnapshot("ambience_standard");
-		snapshotManager.ambience_starving = GuiSnapshot("ambience_starving");
-		snapshotManager.diegetic_standard = GuiSnapshot("diegetic_standard");
-		snapshotManager.diegetic_starving = GuiSnapshot("diegetic_starving");
-		snapshotManager.music_standard = GuiSnapshot("music_standard");
-		snapshotManager.music_starving = GuiSnapshot("music_starving");
+		// one mixer each for the ambience, the diegetic sounds and the music, each with its standard and starving snapshot
+		AudioMixer ambienceMixer = new AudioMixer { name = "Ambience" }, diegeticMixer = new AudioMixer { name = "Diegetic" }, musicMixer = new AudioMixer { name = "Music" };
+		snapshotManager.ambience_standard = GuiSnapshot("ambience_standard", ambienceMixer);
+		snapshotManager.ambience_starving = GuiSnapshot("ambience_starving", ambienceMixer);
+		snapshotManager.diegetic_standard = GuiSnapshot("diegetic_standard", diegeticMixer);
+		snapshotManager.diegetic_starving = GuiSnapshot("diegetic_starving", diegeticMixer);
+		snapshotManager.music_standard = GuiSnapshot("music_standard", musicMixer);
+		snapshotManager.music_starving = GuiSnapshot("music_starving", musicMixer);
 		GameObject music = GuiChild(audio.transform, "Music");
 		music.AddComponent<MusicManager>().eliasPlayer = music.AddComponent<DemoPlayer>();
 
@@ -152,6 +157,8 @@ partial class GameScene
 		move.animationTime = 1f;
 		move.yOffset = 0.5f;
 
+		// before BuildingMode, so the Escape that leaves build mode does not also pause
+		PauseScreenManager pause = managers.AddComponent<PauseScreenManager>();
 		BuildingMode buildingMode = GuiChild(managers.transform, "BuildingMode").AddComponent<BuildingMode>();
 		buildingMode.m_groundLayerMask = GuiMask("Ground");
 		buildingMode.m_buildingLayerMask = GuiMask("Buildings", "BaseStorage", "Elevator", "Refinary", "Trap", "Tower", "Lever", "Loadout");
@@ -326,7 +333,6 @@ partial class GameScene
 		}
 
 		// Panels: Construction, Loadout, Pause, Lose, Win (PanelType order)
-		PauseScreenManager pause = managers.AddComponent<PauseScreenManager>();
 		GUI_BuildingManager buildingManager = managers.AddComponent<GUI_BuildingManager>();
 		GameObject construction = GuiPanel(panelsObject.transform, "ConstructionPanel");
 		buildingManager.newBuildingIcon = GuiImage(buildMenu.transform, "NewBuildingIcon", 20f, 20f).gameObject;
@@ -549,9 +555,9 @@ partial class GameScene
 		return source;
 	}
 
-	static AudioMixerSnapshot GuiSnapshot(string name)
+	static AudioMixerSnapshot GuiSnapshot(string name, AudioMixer mixer)
 	{
-		return new AudioMixerSnapshot { name = name };
+		return new AudioMixerSnapshot { name = name, audioMixer = mixer };
 	}
 
 	static Light GuiLight(Transform parent, string name, Vector3 euler, float intensity, Color color, bool tonemap)

@@ -57,9 +57,10 @@ public static class View
 			o.WriteLine("food bar: {0} ({1} glowing){2}", icons.Length, icons.Count(f => f.glowing), !food.starveParent.activeInHierarchy ? "" :
 				string.Format(System.Globalization.CultureInfo.InvariantCulture, ", starvation bar {0:0.00}{1}", food.starvationSlider.value, food.skullFire.activeInHierarchy ? ", skull fire" : ""));
 		}
-		if (gui.skillMenu != null && gui.skillMenu.activeInHierarchy)
-			o.WriteLine("skill menu: " + string.Join(", ", gui.skillMenu.GetComponentsInChildren<Button>().Select(b => b.name +
-				(b.image.sprite != null && b.image.sprite.name.StartsWith("rank") ? " " + b.image.sprite.name : "") + (b.interactable ? "" : " (off)"))));
+		GUI_SkillTreeManager skills = gui.skillMenu != null ? gui.skillMenu.GetComponent<GUI_SkillTreeManager>() : null;
+		if (skills != null && skills.isActiveAndEnabled)
+			o.WriteLine("skill menu: " + string.Join(", ", skills.columnButtons.Concat(skills.topRowButtons).Concat(skills.bottomRowButtons).Select(b => b.name +
+				(b.image.sprite != null && b.image.sprite.name != null ? " " + b.image.sprite.name : "") + (b.interactable ? "" : " (off)"))));
 		GUI_GearSelection gear = gui.gearSelection;
 		if (gear != null && gear.gameObject.activeInHierarchy)
 			o.WriteLine("loadout: hand{0}, body{1}; {2}", gear.handLocked.gameObject.activeSelf ? " locked" : "", gear.bodyLocked.gameObject.activeSelf ? " locked" : "",

@@ -158,6 +158,7 @@ public class GUI_DisplayFood : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         StorageManager.instance.RemoveResource(ResourceType.Food, 1);
+        GUIManager.instance.RefreshBaseStorageStats();
         ReturnToPool(food);
         activeFoods.Remove(food);
     }

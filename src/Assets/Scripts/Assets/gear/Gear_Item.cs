@@ -235,7 +235,7 @@ public class Gear_Item : MonoBehaviour
 		targeting = false;
 		if(equipedEntity is Settler)
 		{
-			GameManager.SetGameState(GameState.Default);
+			GameManager.SetGameState(GameState.Default, true);
 		}
 
 		if(interactionObject != null) interactionObject.SetActive(false);

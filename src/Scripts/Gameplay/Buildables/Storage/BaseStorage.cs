@@ -18,7 +18,8 @@ public class BaseStorage : Storage
     /// <returns>True if all added. Remaining resources are stored in argument item.</returns>
     public override bool AddResource(ResourceItem item)
     {
+        bool added = base.AddResource(item);
         foodPiles.UpdateStockPiles();
-        return base.AddResource(item);
+        return added;
     }
 }

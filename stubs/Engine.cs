@@ -25,12 +25,10 @@ namespace UnityEngine
 		static int building;
 		static int pendingScene = -1;
 		static float fixedClock;
-		public static event Action beforeUpdate, afterUpdate, endOfFrame;
 
 		public static int sceneIndex { get; private set; } = -1;
 		public static string sceneName { get; private set; }
 		public static IEnumerable<GameObject> allObjects { get { return objects.Where(g => !g.destroyed); } }
-		public static int frameCount { get; private set; }
 
 		public static void RegisterScene(int index, string name, Action build) { scenes[index] = new KeyValuePair<string, Action>(name, build); }
 		internal static int SceneIndex(string name) { return scenes.First(s => s.Value.Key == name).Key; }
@@ -38,7 +36,6 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject g in objects.ToArray()) g.keepOnLoad = false;
 			Unload();
 			Time.timeScale = 1f;
 			Time.time = 0f;
@@ -49,7 +46,7 @@ namespace UnityEngine
 		static void Unload()
 		{
 			foreach (GameObject g in objects.ToArray())
-				if (!g.destroyed && !g.keepOnLoad && g.transform.parent == null) DestroyNow(g);
+				if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
 			destroyQueue.Clear();
 			invokes.RemoveAll(i => i.owner.destroyed);
 			coroutines.RemoveAll(c => c.owner.destroyed);
@@ -221,7 +218,6 @@ namespace UnityEngine
 		// ---- the frame ----
 		public static void Step(float dt)
 		{
-			frameCount++;
 			Input.NextFrame();
 			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
@@ -239,7 +235,6 @@ namespace UnityEngine
 			Time.deltaTime = frameDelta;
 
 			if (Input.GetMouseButtonDown(0)) Physics.MouseDown();
-			beforeUpdate?.Invoke();
 			foreach (Behaviour b in behaviours.ToArray())
 			{
 				var mb = b as MonoBehaviour;
@@ -249,12 +244,10 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (Component c in LiveComponents()) c.EngineUpdate();
-			afterUpdate?.Invoke();
 			ForEachBehaviour(2);
 			GUI.BeginFrame();
 			ForEachBehaviour(3);
 			RunCoroutines(true);
-			endOfFrame?.Invoke();
 
 			foreach (var d in destroyQueue.ToArray())
 				if (d.Key <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Value); }
@@ -484,13 +477,11 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		public static int frameCount { get { return Engine.frameCount; } }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 		public static void LogException(Exception e) { Console.Error.WriteLine("Exception: " + e); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -506,7 +497,6 @@ namespace UnityEngine
 		public static int loadedLevel { get { return Engine.sceneIndex; } }
 		public static void LoadLevel(int index) { Engine.RequestScene(index); }
 		public static void LoadLevel(string name) { Engine.RequestScene(Engine.SceneIndex(name)); }
-		public static void Quit() { }
 	}
 
 	public static class Resources
@@ -539,7 +529,5 @@ namespace UnityEngine.SceneManagement
 	{
 		public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(sceneBuildIndex); }
 		public static void LoadScene(string sceneName) { Engine.RequestScene(Engine.SceneIndex(sceneName)); }
-		public static Scene GetActiveScene() { return new Scene { buildIndex = Engine.sceneIndex, name = Engine.sceneName }; }
 	}
-	public struct Scene { public int buildIndex; public string name; }
 }

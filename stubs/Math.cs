@@ -375,26 +375,6 @@ namespace UnityEngine
                 a.w + (b.w - a.w) * t).normalized;
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            a = a.normalized;
-            b = b.normalized;
-            float d = Dot(a, b);
-            if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-            if (d > 0.9995f) return LerpUnclamped(a, b, t);
-            double theta = Math.Acos(d);
-            double sinTheta = Math.Sin(theta);
-            float wa = (float)(Math.Sin((1.0 - t) * theta) / sinTheta);
-            float wb = (float)(Math.Sin(t * theta) / sinTheta);
-            return new Quaternion(
-                a.x * wa + b.x * wb,
-                a.y * wa + b.y * wb,
-                a.z * wa + b.z * wb,
-                a.w * wa + b.w * wb).normalized;
-        }
-
         public override bool Equals(object other)
         {
             if (!(other is Quaternion)) return false;
@@ -414,7 +394,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
@@ -437,7 +416,6 @@ namespace UnityEngine
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 
         public static float Clamp(float value, float min, float max)
@@ -459,21 +437,10 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
 
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a == b) return 0f;
-            return Clamp01((value - a) / (b - a));
-        }
-
         public static float MoveTowards(float current, float target, float maxDelta)
         {
             if (Math.Abs(target - current) <= maxDelta) return target;
             return current + Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
         }
 
         // Wraps t into 0..length.
@@ -489,17 +456,6 @@ namespace UnityEngine
             return length - Math.Abs(t - length);
         }
 
-        public static float DeltaAngle(float current, float target)
-        {
-            float d = Repeat(target - current, 360f);
-            if (d > 180f) d -= 360f;
-            return d;
-        }
-
-        public static float LerpAngle(float a, float b, float t)
-        {
-            return a + DeltaAngle(a, b) * Clamp01(t);
-        }
     }
 
     public struct Color
@@ -518,10 +474,8 @@ namespace UnityEngine
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
         public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         public static Color Lerp(Color a, Color b, float t)
@@ -791,21 +745,5 @@ namespace UnityEngine
             return -1;
         }
 
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= layerNames.Length) return string.Empty;
-            return layerNames[layer] ?? string.Empty;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int result = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) result |= 1 << layer;
-            }
-            return result;
-        }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class Object
 	{
 		[NonSerialized] internal bool destroyed;
-		[NonSerialized] internal bool keepOnLoad;
 		[NonSerialized] string objectName;
 		static int nextId;
 		[NonSerialized] readonly int id = ++nextId;
@@ -36,12 +35,6 @@ namespace UnityEngine
 		{
 			if (IsNull(obj)) return;
 			Engine.destroyQueue.Add(new KeyValuePair<float, Object>(Time.time + t, obj));
-		}
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null, null); }
@@ -151,7 +144,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject Find(string name) { return Engine.objects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.Where(g => !g.destroyed && g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
@@ -217,8 +209,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool started;
 		[NonSerialized] internal Action[] frameCalls;
 		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

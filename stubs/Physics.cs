@@ -287,10 +287,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class NavMeshObstacle : Behaviour
-	{
-		public bool carving;
-	}
+	public sealed class NavMeshObstacle : Behaviour { }
 
 	public sealed class OffMeshLink : Behaviour
 	{

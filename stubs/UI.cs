@@ -18,7 +18,6 @@ namespace UnityEngine.Events
 		internal void AddDelegate(Delegate d) { listeners.Add(d); }
 		internal void RemoveDelegate(Delegate d) { listeners.Remove(d); }
 		internal Delegate[] Delegates() { return listeners.ToArray(); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		internal void CopyListeners(UnityEventBase from, Dictionary<object, object> map)
 		{

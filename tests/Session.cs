@@ -7,6 +7,9 @@ static class Session
 {
 	public static string Play(int scene, params string[] commands)
 	{
+		// The last test's game is left the way a player leaves it, so the game's sent-once flags are reset.
+		PauseScreenManager pause = Object.FindObjectOfType<PauseScreenManager>();
+		if (pause != null) pause.ExitToMenu();
 		Host.Start(scene);
 		return Then(commands);
 	}

@@ -88,20 +88,6 @@ partial class GameScene
 		GameObject music = GuiChild(audio.transform, "Music");
 		music.AddComponent<MusicManager>().eliasPlayer = music.AddComponent<DemoPlayer>();
 
-		// Settler looks: the templates SettlerInfo picks from
-		SettlerInfoManager infoManager = GuiChild(managers.transform, "SettlerInfoManager").AddComponent<SettlerInfoManager>();
-		for (int i = 0; i < 4; i++)
-		{
-			SettlerTemplate template = GuiChild(infoManager.transform, "Template" + i).AddComponent<SettlerTemplate>();
-			template.gender = i % 2 == 0 ? Gender.Male : Gender.Female;
-			template.portraitIcon = Art.Sprite();
-			template.material = Art.Material();
-			template.mesh = Art.Mesh();
-			infoManager.templates.Add(template);
-		}
-		// SettlerInfoManager.Awake sets this too, but the settlers' SettlerInfo.Awake (built before it) reads it first.
-		SettlerInfoManager.Templates = infoManager.templates;
-
 		// Day and night
 		GameObject lights = GuiChild(managers.transform, "DayNightManager");
 		DayNightManager dayNight = lights.AddComponent<DayNightManager>();
@@ -406,6 +392,21 @@ partial class GameScene
 	}
 
 	// A root object of the game, tagged GameParent (PauseScreenManager.ExitToMenu broadcasts RESETGAME to them).
+	// Settler looks: the templates SettlerInfo picks from, built first so that they wake before the settlers read them.
+	void BuildSettlerLooks()
+	{
+		SettlerInfoManager infoManager = GuiRoot("SettlerInfoManager", false).AddComponent<SettlerInfoManager>();
+		for (int i = 0; i < 4; i++)
+		{
+			SettlerTemplate template = GuiChild(infoManager.transform, "Template" + i).AddComponent<SettlerTemplate>();
+			template.gender = i % 2 == 0 ? Gender.Male : Gender.Female;
+			template.portraitIcon = Art.Sprite();
+			template.material = Art.Material();
+			template.mesh = Art.Mesh();
+			infoManager.templates.Add(template);
+		}
+	}
+
 	static GameObject GuiRoot(string name, bool rect)
 	{
 		GameObject go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);

@@ -4,6 +4,7 @@ partial class GameScene
 	public static void Build()
 	{
 		var scene = new GameScene();
+		scene.BuildSettlerLooks();
 		scene.BuildWorld();
 		scene.BuildGui();
 	}

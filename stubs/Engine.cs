@@ -427,7 +427,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || f.IsLiteral) return false;
+			if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsLiteral) return false;
 			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
 		}

@@ -219,19 +219,9 @@ namespace UnityEngine
 			Engine.Resume(co);
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName)
-		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
-			return StartCoroutine((IEnumerator)m.Invoke(this, null));
-		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopCoroutine(IEnumerator routine)
 		{
 			foreach (Coroutine co in coroutines) if (co.stack.Contains(routine)) co.done = true;
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in coroutines) if (co.methodName == methodName) co.done = true;
 		}
 		public void StopAllCoroutines() { foreach (Coroutine co in coroutines) co.done = true; coroutines.Clear(); }
 
@@ -247,7 +237,6 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack;
 		internal bool done;
-		internal string methodName;
 		internal float resumeAt;
 		internal bool waitEndOfFrame;
 		internal Coroutine waitFor;

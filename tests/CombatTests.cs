@@ -235,6 +235,41 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void HammerSmashesMusketShootsABurningConeAndMortarDropsThreeBombsOnTheTargetedArea()
+	{
+		// smash: 20 and knockback to the beetles within 3 m of the spot
+		Start();
+		S("Ada").gear.EquipHandItem(GearType.Hammer);
+		Session.Then("button Popup0Hand", "mouse 333 330.5", "left");
+		Enemy a = Bring("Beetle", 334.5f, 328.5f), b = Bring("Beetle", 335.5f, 330f);
+		Session.Then("wait 0.5");
+		Assert.Equal(new[] { 10, 10 }, new[] { a.health, b.health });
+		Assert.All(new[] { a, b }, e => Assert.Equal(EntityState.Knockback, e.currentStateName));
+
+		// cone shot: 10 to both, then burning 2 a second (b is not Ada's next musket target yet)
+		Start();
+		S("Ada").gear.EquipHandItem(GearType.Musket);
+		Session.Then("button Popup0Hand", "mouse 340 326", "left");
+		a = Bring("Beetle", 337f, 329f);
+		b = Bring("Beetle", 338f, 329.5f);
+		Session.Then("wait 0.6");
+		Assert.Equal(20, b.health);
+		Assert.True(a.health < 30);
+		Session.Then("wait 1.1");
+		Assert.Equal(18, b.health);
+
+		// bombardment: three shells in the air, then 20 each on the beetles in the area
+		Start();
+		S("Ada").gear.EquipHandItem(GearType.Mortar);
+		a = Bring("Beetle", 322f, 326f);
+		b = Bring("Beetle", 321.5f, 327.5f);
+		Session.Then("button Popup0Hand", "mouse 322.5 326.5", "left", "wait 1.6");
+		Assert.Equal(3, Object.FindObjectsOfType<Projectile>().Length);
+		Session.Then("wait 2.2");
+		Assert.Equal(new[] { -30, -30 }, new[] { a.health, b.health });
+	}
+
+	[Fact]
 	public void EnemyLosingItsTargetRaidsOnTheIslandAndIdlesInTheJungle()
 	{
 		Start();

@@ -144,7 +144,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { Auto }
 
 	public static class Cursor
 	{

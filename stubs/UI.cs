@@ -16,7 +16,6 @@ namespace UnityEngine.Events
 		readonly List<Delegate> listeners = new List<Delegate>();
 
 		internal void AddDelegate(Delegate d) { listeners.Add(d); }
-		internal void RemoveDelegate(Delegate d) { listeners.Remove(d); }
 		internal Delegate[] Delegates() { return listeners.ToArray(); }
 
 		internal void CopyListeners(UnityEventBase from, Dictionary<object, object> map)
@@ -36,7 +35,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddDelegate(call); }
-		public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
 		public void Invoke() { foreach (Delegate d in Delegates()) ((UnityAction)d)(); }
 	}
 
@@ -44,7 +42,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
 		public void Invoke(T0 arg0) { foreach (Delegate d in Delegates()) ((UnityAction<T0>)d)(arg0); }
 	}
 }

@@ -9,7 +9,7 @@
 //   BaseStorage baseStorage        on the island, with FoodPiles (a shed's Foodstorage chunks); starts with some food, wood and stone
 //   Elevator elevator              starts at the island stop (its Start sends it down to the jungle stop)
 //   Lever lever, jungleLever       the island's lever (the tutorial's) and one at the jungle stop; both work the elevator
-//   Anchor anchor; LoadoutBuilding loadoutBuilding   on the island
+//   Anchor anchor                  on the island (the loadout is the Loadout building the player builds)
 //   List<Resource> resources       island resources first (the first Food one is the tutorial's food supply), then the jungle's
 //   Dictionary<ResourceType, GameObject> itemPrefabs   collectable item prefab per resource type (all seven types)
 //   GameObject beetlePrefab, spitterPrefab, bearPrefab   enemy prefabs (Enemy on the root)
@@ -34,7 +34,6 @@ partial class GameScene
 	public Elevator elevator;
 	public Lever lever, jungleLever;
 	public Anchor anchor;
-	public LoadoutBuilding loadoutBuilding;
 	public List<Resource> resources = new List<Resource>();
 	public Dictionary<ResourceType, GameObject> itemPrefabs = new Dictionary<ResourceType, GameObject>();
 	public GameObject beetlePrefab, spitterPrefab, bearPrefab;
@@ -78,10 +77,6 @@ partial class GameScene
 		settlers.Add(BuildSettler("Cy", Gender.Male, At(islandCenter, -10f, -4f), GearType.Machete, GearType.Armor, false));
 		BuildElevator(At(islandCenter, 32f, 0f), At(jungleCenter, 32f, 0f));
 		anchor = BuildAnchor(At(islandCenter, 0f, 28f));
-		GameObject loadout = Place(islandRoot.transform, "LoadoutBuilding", At(islandCenter, 16f, 16f));
-		Look<MeshRenderer>(loadout);
-		loadout.AddComponent<SelectionOutline>();
-		loadoutBuilding = Loadout(loadout, Box(loadout, new Vector3(3f, 3f, 3f), "Loadout"));
 		BuildPathfinding();
 		BuildIslandEnemySpawner();
 		BuildJungle();
@@ -589,7 +584,7 @@ partial class GameScene
 		return popup;
 	}
 
-	// The loadout building's working part (the scene's own, and the Loadout building prefab's model).
+	// The loadout building's working part (the Loadout building prefab's model).
 	static LoadoutBuilding Loadout(GameObject go, Collider interaction)
 	{
 		LoadoutBuilding loadout = go.AddComponent<LoadoutBuilding>();

@@ -101,7 +101,13 @@ public class SettlerCareTests
 	[Fact]
 	public void TheLoadoutCyclesGearAndItsExitPutsLockedGearBack()
 	{
-		string inside = Session.Play(1, "wait 1", "mouse 332 332", "left", "mouse 356 356", "right", "wait 11", "wait 2", "state");
+		// The player builds the loadout (unlocked and its construction worked off here, as a player would have done).
+		Session.Play(1, "wait 1");
+		Resources.FindObjectsOfTypeAll<GUI_Building>().First(b => b.buildingType == BuildingType.Loadout).Unlock();
+		Session.Then("button BuildMenuButton", "button BuildLoadout", "mouse 356 356", "wait 0.5", "left", "mouse 356 357", "left");
+		Building site = Session.Find<Building>(b => b.m_state == BuildingState.IN_CONSTRUCTION);
+		site.Build(site.m_constructionTime);
+		string inside = Session.Then("mouse 332 332", "left", "mouse 356 356", "right", "wait 11", "wait 2", "state");
 		Assert.Contains("game state: Loadout", inside);
 		Assert.Contains("panel: Loadout", inside);
 		Assert.Contains("settler Ada: ON_ISLAND (356.0, 65.0, 356.0) Loadout", inside);
@@ -125,6 +131,10 @@ public class SettlerCareTests
 		Assert.Contains("game state: Default", outside);
 		Assert.InRange(Vector3.Distance(Camera.main.transform.position, entry), 0f, 0.5f);
 		Assert.False(loadout.busy);
+
+		// Cy comes in with his own, unlocked gear: no lock marker is left from Ada's hammer.
+		Assert.Contains("loadout: hand, body;", Session.Then("mouse 330 336", "left", "mouse 356 356", "right", "wait 13", "state"));
+		Session.Then("button LoadoutExit", "wait 3");
 	}
 
 	[Fact]

@@ -141,6 +141,8 @@ public class GUI_GearSelection : MonoBehaviour {
 
 		handIndex = (int)settler.handItem.type;
 		bodyIndex = (int)settler.bodyItem.type;
+		handLocked.gameObject.SetActive(!settler.handItem.unlocked);
+		bodyLocked.gameObject.SetActive(!settler.bodyItem.unlocked);
 
 		Refresh();
 

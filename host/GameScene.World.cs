@@ -516,6 +516,8 @@ partial class GameScene
 			resources.Add(ResourceObject(parent, type + "_" + resources.Count, At(center, xz[i], xz[i + 1]), type, amount).GetComponent<Resource>());
 	}
 
+	// Enough for a whole game: the ten buildings, the blacksmith's planks and slabs and both purchases need 38 wood and
+	// 21 stone (2 raw a plank or slab); base storage (6, 4), the island (16, 8) and the jungle (20, 15) hold 42 and 27.
 	void BuildResources()
 	{
 		Transform island = islandRoot.transform;
@@ -651,8 +653,8 @@ partial class GameScene
 	void BuildJungle()
 	{
 		Transform jungle = jungleRoot.transform;
-		Resources(jungle, jungleCenter, ResourceType.Wood, 5, 45f, -10f, 48f, 10f, 52f, -5f);
-		Resources(jungle, jungleCenter, ResourceType.Stone, 5, 55f, -5f, 58f, 5f);
+		Resources(jungle, jungleCenter, ResourceType.Wood, 5, 45f, -10f, 48f, 10f, 52f, -5f, 44f, 2f);
+		Resources(jungle, jungleCenter, ResourceType.Stone, 5, 55f, -5f, 58f, 5f, 60f, -2f);
 		Resources(jungle, jungleCenter, ResourceType.Ore, 5, 52f, 15f, 56f, 18f);
 		Resources(jungle, jungleCenter, ResourceType.Food, 4, 40f, 20f);
 

@@ -322,6 +322,7 @@ partial class GameScene
 		GUI_BuildingManager buildingManager = managers.AddComponent<GUI_BuildingManager>();
 		GameObject construction = GuiPanel(panelsObject.transform, "ConstructionPanel");
 		buildingManager.newBuildingIcon = GuiImage(buildMenu.transform, "NewBuildingIcon", 20f, 20f).gameObject;
+		buildMenu.onClick.AddListener(() => buildingManager.newBuildingIcon.SetActive(false));
 		for (int i = 0; i < 10; i++)
 		{
 			GUI_Building button = GuiBuildingButton(construction.transform, (BuildingType)i, 100f + i * 100f, 120f);

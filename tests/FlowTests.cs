@@ -108,6 +108,7 @@ public class FlowTests
 		Assert.Equal(TimeOfDay.Evning, DayNightManager.instance.currentTimeOfDay);
 		Then("mouse 337.4 346.5|left|mouse 345 330|right|wait 10");
 		Assert.Equal(TutorialState.WaitForNight, tutorial.currentState);
+		Notification("New buildings"); // the finished tower unlocks the others
 		Assert.Equal(TimeOfDay.Night, DayNightManager.instance.currentTimeOfDay);
 
 		// The raid's two waves have landed: they are killed here rather than fought off.

@@ -24,6 +24,7 @@ public static class View
 		if (day != null)
 			o.WriteLine("{0}, {1}, slider {2:0.00} ({3})", gui.daysSurvived.text, day.currentTimeOfDay, gui.dayNightSlider.value,
 				gui.dayNightSlider.image != null && gui.dayNightSlider.image.sprite != null ? gui.dayNightSlider.image.sprite.name : "");
+		o.WriteLine("layer: {0}, switch button {1}", Object.FindObjectOfType<CameraSwitch>().locationStatus, gui.switchButton.sprite.name);
 		GUI_Inventory s = gui.storageInventory;
 		o.WriteLine("base storage: food {0}, wood {1}, stone {2}, ore {3}, plank {4}, slab {5}, ingot {6}", s.stat_food.stat.text, s.stat_wood.stat.text,
 			s.stat_stone.stat.text, s.stat_ore.stat.text, s.stat_plank.stat.text, s.stat_slab.stat.text, s.stat_ingot.stat.text);

@@ -115,6 +115,7 @@ public class SelectionTests
 		// clicked while the jungle is shown: back to the island, Cy alone selected, the camera over Cy
 		string state = Session.Then("mouse 332 332", "left", "button SwitchLayerButton", "button " + name, "state");
 		Assert.Equal("selected: Cy", Last(state, "selected:"));
+		Assert.Equal("layer: ON_ISLAND, switch button to_jungle", Last(state, "layer:"));
 		Assert.Equal("Camera_Island", Camera.main.name);
 		Assert.Equal(new Vector2(330f, 336f), new Vector2(Camera.main.transform.position.x, Camera.main.transform.position.z));
 	}

@@ -178,7 +178,7 @@ public class GUI_CharacterPopup : MonoBehaviour
 
         if (cameraSwitch.locationStatus != settler.locationStatus)
         {
-            cameraSwitch.SwitchLayer();
+            GUIManager.instance.SwitchCameraLayer();
         }
 
         cameraMovement.SetCameraPositionToWorldPosition(settler.transform.position);

@@ -203,12 +203,13 @@ public class CallsTests
 		GUI_Notification note = new GameObject("Note", typeof(RectTransform)).AddComponent<GUI_Notification>();
 		note.enabledPos = (RectTransform)new GameObject("On", typeof(RectTransform)).transform;
 		note.disabledPos = (RectTransform)new GameObject("Off", typeof(RectTransform)).transform;
+		note.enabledPos.position = new Vector3(100f, 20f, 0f);
 		note.showNotification = true;
 		Session.Then("wait 0.1");
-		Assert.Same(note.enabledPos, Private<RectTransform>(note, "rectTransform"));
+		Assert.Equal(note.enabledPos.position, note.transform.position);
 		note.showNotification = false;
 		Session.Then("wait 0.1");
-		Assert.Same(note.disabledPos, Private<RectTransform>(note, "rectTransform"));
+		Assert.Equal(note.disabledPos.position, note.transform.position);
 
 		Settler ada = Named("Ada");
 		ada.health = 80;

@@ -25,11 +25,11 @@ public class GUI_Notification : MonoBehaviour
 
         if (showNotification == true)
         {
-            rectTransform = enabledPos;
+            rectTransform.position = enabledPos.position;
         }
         else
         {
-            rectTransform = disabledPos;
+            rectTransform.position = disabledPos.position;
         }
 	
 	}

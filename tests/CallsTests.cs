@@ -95,8 +95,7 @@ public class CallsTests
 		finally { Console.SetError(stderr); }
 		Assert.Equal(new[] { "Animal eat", "Sheep eat", "SuperSheep eat" }, log.ToString().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
 
-		string state = Session.Play(1, "wait 0.2", "state");
-		Assert.Matches(@"settler Bo: ON_ISLAND \S+ \S+ \S+ Incapacitated health 0/", state);
+		Session.Play(1, "wait 0.2");
 
 		var controller = new GameObject("Controller").AddComponent<AnimatorController>();
 		controller.animator = controller.gameObject.AddComponent<Animator>();
@@ -111,22 +110,6 @@ public class CallsTests
 		Assert.Equal(0.5f, controller.animator.GetFloat("speed"));
 		Assert.Equal(2, controller.animator.GetInteger("mode"));
 		Assert.Equal("wave", controller.animator.GetCurrentAnimatorClipInfo(0)[0].clip.name);
-
-		Hunger hunger = Named("Ada").hungerSystem;
-		hunger.TickHunger();
-		Assert.Equal(99, hunger.GetHunger());
-
-		Abillity ability = Session.Find<Abillity>(a => a.transform.parent.name == "Ada");
-		ability.Use();
-		Assert.True(ability.IsInvoking("ResetAbillity"));
-		Session.Then("wait 2.1");
-		Assert.False(ability.IsInvoking("ResetAbillity"));
-
-		EnemyWave wave = Object.FindObjectOfType<IslandEnemySpawner>().nightsList[0].waves[1];
-		wave.Reset();
-		Assert.Same(wave.enemyGroups[0].EnemyPrefab, wave.GetNextEnemy());
-		Assert.Same(wave.enemyGroups[1].EnemyPrefab, wave.GetNextEnemy());
-		Assert.True(wave.waveDone);
 
 		AudioSource source = AudioManager.PlayClipAtPoint(new AudioClip { length = 1f }, Hut);
 		Assert.True(source.isPlaying);

@@ -231,10 +231,7 @@ public class DayNightTests
 
 		downed.transform.position = home;
 		Session.Find<Settler>(x => !x.IsIncapacitated()).transform.position = spawner.transform.position + Vector3.right;
-		Session.Then("wait 3");
-		int wave = effects.Sum(p => p.playCount);
-		Assert.InRange(wave, 1, 2);
-		Session.Then("wait 12");
-		Assert.Equal(wave, effects.Sum(p => p.playCount));
+		Session.Then("wait 15");
+		Assert.Equal(2, effects.Sum(p => p.playCount)); // one wave of two, however long they stay
 	}
 }

@@ -25,15 +25,6 @@ public class FlowTests
 	static bool Outlined(Component c) { return c.GetComponentsInChildren<Renderer>().All(r => r.material.ints["_HighlightOpacity"] == 1); }
 
 	[Fact]
-	public void StartButtonLoadsTheGameScene()
-	{
-		Assert.Contains("button: Start", Play(0, "state"));
-		string game = Then("button Start|wait 0.5|state");
-		Assert.Contains("scene: GameScene", game);
-		Assert.Contains("settler Ada: ON_ISLAND", game);
-	}
-
-	[Fact]
 	public void EscapePausesAndResumeRunsTimeAgain()
 	{
 		Play(1, "wait 1|key Escape");

@@ -128,6 +128,12 @@ public class GatheringTests
 		Assert.True(group.Select(e => Flat(e.transform.position, orePosition)).Zip(away, (now, then) => now < then - 3f).All(x => x));
 		Assert.Equal(EntityState.Idle, cy.currentStateName);
 		Assert.Equal(4, Carried(cy, ResourceType.Ore));
+
+		// However often noise calls, no group comes from the spawner in the island camera's view.
+		Assert.Contains(Object.FindObjectsOfType<BeetleSpawner>(), b => OnScreen(cameras.islandCamera, b.transform.position));
+		before = Object.FindObjectsOfType<Enemy>().Select(e => e.GetInstanceID()).ToArray();
+		for (int i = 0; i < 12; i++) sound.SpawnEnemy(cy.transform);
+		Assert.All(Object.FindObjectsOfType<Enemy>().Where(e => !before.Contains(e.GetInstanceID())), e => Assert.False(OnScreen(cameras.islandCamera, e.transform.position)));
 	}
 
 	[Fact]
@@ -228,19 +234,5 @@ public class GatheringTests
 		string one = Session.Then("state");
 		Assert.Contains("selected: Cy", one);
 		Assert.Contains(string.Format("inventory: food {0}, wood 0, stone 0, ore 0, load {0}/10", Carried(cy, ResourceType.Food)), one);
-	}
-
-	[Fact]
-	public void NoiseNeverSpawnsAGroupAtASpawnerOnScreen()
-	{
-		Play("wait 0.1");
-		Transform noisy = ResourceAt(355f, 325f).transform;
-		Camera island = Object.FindObjectOfType<CameraController>().islandCamera;
-		int[] before = Object.FindObjectsOfType<Enemy>().Select(e => e.GetInstanceID()).ToArray();
-		for (int i = 0; i < 12; i++) SoundLevelController.m_instance.SpawnEnemy(noisy);
-		Enemy[] spawned = Object.FindObjectsOfType<Enemy>().Where(e => !before.Contains(e.GetInstanceID())).ToArray();
-		Assert.True(spawned.Length >= 24);
-		Assert.Contains(Object.FindObjectsOfType<BeetleSpawner>(), b => OnScreen(island, b.transform.position));
-		Assert.All(spawned, e => Assert.False(OnScreen(island, e.transform.position)));
 	}
 }

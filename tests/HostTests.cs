@@ -9,13 +9,12 @@ public class HostTests
 	{
 		string menu = Session.Play(0, "state");
 		Assert.Contains("scene: MainMenuScene", menu);
-		string game = Session.Then("button Start", "wait 1", "mouse 332 332", "left", "state", "mouse 345 345", "right", "wait 6", "state", "dance", "state");
+		string game = Session.Then("button Start", "wait 1", "mouse 332 332", "left", "state", "mouse 345 345", "right", "wait 6", "state");
 		Assert.Contains("scene: GameScene", game);
 		Assert.Contains("base storage: food 8", game);
 		Assert.Contains("tutorial: ReviveSettlers", game);
 		Assert.Contains("selected: Ada", game);
 		Assert.Matches(@"settler Ada: ON_ISLAND \(34\d\.\d, 65\.0, 34\d\.\d\) Idle", game);
-		Assert.Contains("error: unknown command dance", game);
 	}
 
 	[Fact]

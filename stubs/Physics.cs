@@ -156,7 +156,6 @@ namespace UnityEngine
 			return Object.FindObjectsOfType<Collider>().Where(c => c.Live && (layerMask & (1 << c.gameObject.layer)) != 0);
 		}
 
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
 		{
@@ -173,11 +172,6 @@ namespace UnityEngine
 				}
 			}
 			return found;
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-		{
-			RaycastHit hit;
-			return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
 		}
 
 		// Slab test of a ray against an axis-aligned box; a ray starting inside hits at distance 0.
@@ -198,12 +192,10 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
 		{
 			return Live(layerMask).Where(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
 		}
-		public static bool CheckSphere(Vector3 position, float radius) { return CheckSphere(position, radius, DefaultRaycastLayers); }
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return OverlapSphere(position, radius, layerMask).Length > 0; }
 		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask)
 		{
@@ -243,7 +235,6 @@ namespace UnityEngine
 		[NonSerialized] Vector3? target;
 		[NonSerialized] bool stopped;
 
-		public Vector3 destination { get { return target ?? transform.position; } set { SetDestination(value); } }
 		public AI.NavMeshPathStatus pathStatus { get { return target.HasValue ? AI.NavMeshPathStatus.PathComplete : AI.NavMeshPathStatus.PathInvalid; } }
 		public bool SetDestination(Vector3 position) { target = position; return true; }
 		public void Stop() { stopped = true; }

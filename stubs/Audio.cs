@@ -57,13 +57,10 @@ namespace UnityEngine.Audio
 
 	public class AudioMixerSnapshot : Object
 	{
-		// The snapshot last transitioned to, over all mixers; each mixer also keeps its own.
-		public static AudioMixerSnapshot active;
 		public AudioMixer audioMixer;
 
 		public void TransitionTo(float timeToReach)
 		{
-			active = this;
 			if (audioMixer != null) audioMixer.active = this;
 		}
 	}

@@ -67,7 +67,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
@@ -168,7 +167,7 @@ namespace UnityEngine
 				if (Intersect(c.bounds, ray, out d) && d <= best)
 				{
 					best = d; found = true;
-					hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+					hit = new RaycastHit { collider = c, point = ray.GetPoint(d) };
 				}
 			}
 			return found;
@@ -259,8 +258,6 @@ namespace UnityEngine
 	public struct NavMeshHit
 	{
 		public Vector3 position;
-		public float distance;
-		public bool hit;
 	}
 
 	public static class NavMesh
@@ -273,7 +270,7 @@ namespace UnityEngine
 			if (!Physics.GroundBelow(sourcePosition, maxDistance, out ground)) return false;
 			float d = Vector3.Distance(sourcePosition, ground);
 			if (d > maxDistance) return false;
-			hit = new NavMeshHit { position = ground, distance = d, hit = true };
+			hit = new NavMeshHit { position = ground };
 			return true;
 		}
 	}

@@ -251,8 +251,7 @@ namespace UnityEngine
 	[Serializable]
 	public class GUIStyle
 	{
-		public string name = "";
-		public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
+		public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
 	}
 
 	[Serializable]

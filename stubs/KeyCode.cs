@@ -16,7 +16,6 @@ namespace UnityEngine
 		Alpha9 = 57,
 		B = 98,
 		G = 103,
-		K = 107,
 		N = 110,
 		P = 112,
 		Q = 113,

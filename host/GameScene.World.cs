@@ -587,7 +587,7 @@ partial class GameScene
 	}
 
 	// The loadout building's working part (the Loadout building prefab's model).
-	static LoadoutBuilding Loadout(GameObject go, Collider interaction)
+	static void Loadout(GameObject go, Collider interaction)
 	{
 		LoadoutBuilding loadout = go.AddComponent<LoadoutBuilding>();
 		loadout.interactionCollider = interaction;
@@ -598,7 +598,6 @@ partial class GameScene
 		loadout.cameraPoint = cameraPoint.transform;
 		loadout.movementSpeed = 3f;
 		loadout.rotateSpeed = 3f;
-		return loadout;
 	}
 
 	// The pathfinding grid over the island, with an unwalkable boulder and an unwalkable hut that is an exception.

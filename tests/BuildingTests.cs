@@ -30,7 +30,7 @@ public class BuildingTests
 
 	// Placed as a player places it (build menu, its button, a click to fix it, a click to place it); its construction
 	// is then worked off at once.
-	static Building Built(BuildingType type, int x, int z)
+	internal static Building Built(BuildingType type, int x, int z)
 	{
 		BuildButton(type).Unlock();
 		Then("button BuildMenuButton|button Build" + type + "|mouse " + x + " " + z + "|wait 0.5|left|mouse " + x + " " + (z + 1) + "|left");

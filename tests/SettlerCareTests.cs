@@ -101,12 +101,9 @@ public class SettlerCareTests
 	[Fact]
 	public void TheLoadoutCyclesGearAndItsExitPutsLockedGearBack()
 	{
-		// The player builds the loadout (unlocked and its construction worked off here, as a player would have done).
+		// The player builds the loadout first.
 		Session.Play(1, "wait 1");
-		Resources.FindObjectsOfTypeAll<GUI_Building>().First(b => b.buildingType == BuildingType.Loadout).Unlock();
-		Session.Then("button BuildMenuButton", "button BuildLoadout", "mouse 356 356", "wait 0.5", "left", "mouse 356 357", "left");
-		Building site = Session.Find<Building>(b => b.m_state == BuildingState.IN_CONSTRUCTION);
-		site.Build(site.m_constructionTime);
+		BuildingTests.Built(BuildingType.Loadout, 356, 356);
 		string inside = Session.Then("mouse 332 332", "left", "mouse 356 356", "right", "wait 11", "wait 2", "state");
 		Assert.Contains("game state: Loadout", inside);
 		Assert.Contains("panel: Loadout", inside);

@@ -190,6 +190,18 @@ public class SelectionTests
 	}
 
 	[Fact]
+	public void SettlersGoneSideBySideInOneFrameLeaveTheSelection()
+	{
+		Assert.Equal("selected: Ada, Bo, Cy", Last(Session.Play(1, "wait 1", "mouse 330 336", "left", "left", "state"), "selected:"));
+		Object.Destroy(S("Ada").gameObject);
+		Object.Destroy(S("Bo").gameObject);
+		// gone at the end of the first frame, out of the selection in the next
+		Engine.Step(Host.FrameTime);
+		Engine.Step(Host.FrameTime);
+		Assert.Single(Object.FindObjectOfType<SettlerSelection>().selectedSettlers);
+	}
+
+	[Fact]
 	public void ADownedSettlerIsNotClickedAndClicksOverAThirdOfASecondApartAreNoDoubleClick()
 	{
 		Assert.Equal("selected: ", Last(Session.Play(1, "wait 1", "mouse 336 330", "left", "state"), "selected:"));

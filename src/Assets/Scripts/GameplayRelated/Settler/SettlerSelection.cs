@@ -157,6 +157,7 @@ public class SettlerSelection : MonoBehaviour
 			Settler settler = selectedSettlers [i];
 			if (settler == null) {
 				selectedSettlers.RemoveAt (i);
+				i--;
 			}
 		}
 	}

@@ -5,6 +5,7 @@ namespace UnityEngine
 	{
 		Escape = 27,
 		Space = 32,
+		Alpha0 = 48,
 		Alpha1 = 49,
 		Alpha2 = 50,
 		Alpha3 = 51,

@@ -49,6 +49,9 @@ public class SettlerSelection : MonoBehaviour
 		var i = 0;
 		foreach (Settler s in EntityManager.instance.GetAllEntitesOfType(EntityType.Settler)) 
 		{
+			if (i >= controlGroups.Count) {
+				break;
+			}
 			controlGroups [i].AddSettler (s);
 			i++;
 		}
@@ -417,6 +420,7 @@ public class SettlerSelection : MonoBehaviour
 		number = Input.GetKeyDown (KeyCode.Alpha7) ? 7 : number;
 		number = Input.GetKeyDown (KeyCode.Alpha8) ? 8 : number;
 		number = Input.GetKeyDown (KeyCode.Alpha9) ? 9 : number;
+		number = Input.GetKeyDown (KeyCode.Alpha0) ? 0 : number;
 
 		if (number < 0) {
 			return;

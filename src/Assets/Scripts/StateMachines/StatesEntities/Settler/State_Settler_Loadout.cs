@@ -3,10 +3,12 @@ using UnityEngine;
 public class State_Settler_Loadout : State<Settler>
 {
     private LoadoutBuilding loadout;
+    private bool insideLoadout;
 
     public void Initialize(Settler settler, LoadoutBuilding loadout)
     {
         this.loadout = loadout;
+        insideLoadout = false;
         settler.navMeshController.SetDestination(loadout.interactionCollider, 0.5f, true);
 
     }
@@ -32,6 +34,7 @@ public class State_Settler_Loadout : State<Settler>
             GameManager.SetGameState(GameState.Loadout, true);
 
             loadout.busy = true;
+            insideLoadout = true;
             loadout.cameraEntryPosition = Camera.main.transform.position;
             loadout.cameraEntryRotation = Camera.main.transform.rotation;
             settler.navMeshController.StopAgent();
@@ -50,7 +53,7 @@ public class State_Settler_Loadout : State<Settler>
         {
             if (loadout != null)
             {
-                if (loadout.busy)
+                if (insideLoadout)
                 {
                     GUIManager.instance.ShowLeftDisplay();
                     GUIManager.instance.ShowRightDisplay();

@@ -31,6 +31,11 @@ public class State_Settler_Refine : State<Settler>
         {
             if (settler.navMeshController.ReachedDestination())
             {
+                if (refinary.Busy)
+                {
+                    return EntityState.Idle;
+                }
+
                 settler.navMeshController.StopAgent();
                 refinary.Busy = true;
                 settler.animController.SetAnimation(refinary.animation);
@@ -60,7 +65,7 @@ public class State_Settler_Refine : State<Settler>
     {
         if (refinary != null)
         {
-            if (refinary.Busy)
+            if (isRefining)
             {
                 refinary.Busy = false;
                 settler.transform.position = entryPosition;

@@ -78,7 +78,7 @@ public class State_Settler_Tower : State<Settler>
 
     public override void Exit(Settler settler)
     {
-        if (tower != null)
+        if (tower != null && insideTower)
         {
             tower.Reset();
         }

@@ -145,6 +145,13 @@ public class CombatTests
 		Assert.Single(Object.FindObjectsOfType<Projectile>());
 		Session.Then("wait 0.3");
 		Assert.Equal(new[] { 25, 25, 5 }, new[] { a.health, b.health, target.health });
+		// a shell whose target is gone meanwhile lands where the target was, and is gone too
+		Projectile[] flying = Object.FindObjectsOfType<Projectile>();
+		S("Cy").handItem.Attack(S("Cy"), a);
+		Projectile shell = Object.FindObjectsOfType<Projectile>().Except(flying).Single();
+		Object.Destroy(a.gameObject);
+		Session.Then("wait 0.5");
+		Assert.True(shell == null);
 	}
 
 	[Fact]

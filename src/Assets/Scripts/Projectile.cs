@@ -29,7 +29,7 @@ public class Projectile : MonoBehaviour {
 		if (target == null) {
 			goTo = targetPosition;
 		} else {
-			goTo = target.transform.position;
+			goTo = targetPosition = target.transform.position;
 		}
 		if (goTo == Vector3.zero) {
 			return;

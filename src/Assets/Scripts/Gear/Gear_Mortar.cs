@@ -41,7 +41,7 @@ public class Gear_Mortar : Gear_Weapon {
 
 		GameObject proj = Instantiate(mortarProjectilePrefab.gameObject, autoAttackEffect.transform.position, autoAttackEffect.transform.rotation) as GameObject;
 		Projectile projectile = proj.GetComponent<Projectile>();
-		projectile.Initialize(target.transform, 30, AutoAttackHit);
+		projectile.Initialize(target.transform, 30, delegate { AutoAttackHit(target); });
 
 		if (autoAttackEffect != null) {
 			autoAttackEffect.Play();
@@ -82,7 +82,10 @@ public class Gear_Mortar : Gear_Weapon {
 		projectile.Initialize(target, 30, SpecialAttackHit);
 	}
 
-	void AutoAttackHit() {
+	void AutoAttackHit(Entity target) {
+		if (target == null) {
+			return;
+		}
 		target.Damage(damage, true);
 		List<Entity> enemies = EntityManager.instance.GetAllEntitesOfType(EntityType.Enemy);
 		foreach (Entity enemy in enemies) {

@@ -29,7 +29,7 @@ public class Gear_Beetle_Spitt : Gear_Weapon
 		GameObject goProjectile = Instantiate(spitProjectilePrefab.gameObject, autoAttackEffect.transform.position, 
 		                                      autoAttackEffect.transform.rotation) as GameObject;
 		Projectile projectile = goProjectile.GetComponent<Projectile>();
-		projectile.Initialize(target.transform,20,AutoAttackHit);
+		projectile.Initialize(target.transform,20,delegate { AutoAttackHit(target); });
 
 		Enemy enemy = (Enemy)attacker;
 		AudioSource audioSource = enemy.audioContainer.GetAudioSource(EnemySounds.SPIT);
@@ -45,7 +45,7 @@ public class Gear_Beetle_Spitt : Gear_Weapon
 		base.VisualizeEffect();
 	}
 	
-	private void AutoAttackHit()
+	private void AutoAttackHit(Entity target)
 	{
 		target.Damage(damage, true);
 		List<Entity> entitiesInPlay = EntityManager.instance.GetAllEntitesOfType(EntityType.Settler);

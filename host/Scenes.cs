@@ -26,7 +26,7 @@ static class Scenes
 		label.AddComponent<Text>().text = "Start";
 	}
 
-	// The test-only scripts: NavMeshTest (left click places an obstacle, right click removes one, N relinks),
+	// The test-only scripts: NavMeshTest (left click places an obstacle, right click removes one, N links again once the link is gone),
 	// NavMeshAgentTest (an agent walking to its target) and RemoveOnMouseClick (a box that goes when clicked), on a ground at y 0.
 	public static void Test()
 	{

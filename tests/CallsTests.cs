@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,8 +19,6 @@ public class CallsTests
 		for (; frames > 0 && routine.Update(); frames--) Engine.Step(Host.FrameTime);
 		return routine.HasSucceeded();
 	}
-
-	static T Private<T>(object o, string field) { return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
 	static Text NewText() { return new GameObject("Text", typeof(RectTransform)).AddComponent<Text>(); }
 
@@ -77,12 +74,15 @@ public class CallsTests
 		string removed = Session.Then("mouse 3 3", "right", "state");
 		Assert.DoesNotContain("(3.0, 0.0, 3.0)", removed);
 
+		// the link is on the test's object; N makes a new one only once it is gone
 		NavMeshTest test = Object.FindObjectOfType<NavMeshTest>();
-		OffMeshLink before = Private<OffMeshLink>(test, "link");
+		OffMeshLink link = test.GetComponent<OffMeshLink>();
+		Assert.Equal("LinkEnd", link.endTransform.name);
 		Session.Then("key N");
-		OffMeshLink after = Private<OffMeshLink>(test, "link");
-		Assert.NotSame(before, after);
-		Assert.Equal("LinkEnd", after.endTransform.name);
+		Assert.Same(link, test.GetComponent<OffMeshLink>());
+		Object.Destroy(link);
+		Session.Then("wait 0.1", "key N");
+		Assert.Equal("LinkStart", test.GetComponent<OffMeshLink>().startTransform.name);
 	}
 
 	[Fact]

@@ -51,7 +51,7 @@ public class NavMeshTest : MonoBehaviour
 
     void CreateLink()
     {
-        link = new OffMeshLink();
+        link = gameObject.AddComponent<OffMeshLink>();
         link.startTransform = linkStart;
         link.endTransform = linkEnd;
     }

@@ -463,6 +463,7 @@ namespace UnityEngine
 				if (!t.IsValueType && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 					n = Activator.CreateInstance(t, true);
 				CopyFields(v, n, t, map);
+				if (n is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)n).OnAfterDeserialize();
 				if (v is Events.UnityEventBase) ((Events.UnityEventBase)n).CopyListeners((Events.UnityEventBase)v, map);
 				return n;
 			}
@@ -500,6 +501,7 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	public interface ISerializationCallbackReceiver { void OnBeforeSerialize(); void OnAfterDeserialize(); }
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }

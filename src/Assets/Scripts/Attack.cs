@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class Attack
+public class Attack : ISerializationCallbackReceiver
 {
 	public string name;
 
@@ -30,7 +30,11 @@ public class Attack
 
 	public ParticleSystem attackEffect;
 
-	public Attack()
+	public void OnBeforeSerialize()
+	{
+	}
+
+	public void OnAfterDeserialize()
 	{
 		if (reach < 0)
 		{

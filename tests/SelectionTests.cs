@@ -18,10 +18,17 @@ public class SelectionTests
 
 	static bool Circle(string name) { return S(name).GetComponent<SelectionCircle>().highlightCircle.activeSelf; }
 
-	// Ada and Cy, boxed at once, walk onto the elevator, which goes down meanwhile, and fill its two slots in the jungle.
+	// The lever brings the elevator up from the jungle; Ada and Cy, boxed at once, walk onto it, fill its two slots
+	// and the lever takes them down.
 	static void RideDown()
 	{
-		Session.Play(1, "mouse 326 326", "drag 340 340", "mouse 372 340", "right", "wait 13");
+		Session.Play(1, "wait 7", "mouse 369 345", "left", "mouse 326 326", "drag 340 340", "mouse 364 338", "right", "wait 8",
+			"mouse 372 340", "right", "wait 4", "mouse 369 345", "left", "wait 7");
+		Assert.Equal(ElevatorStatus.IN_JUNGLE, Object.FindObjectOfType<Elevator>().GetStatus());
+		// the elevator's trip up with no one below cleared the jungle: beetles of the raids' kind stand where its own stood
+		Enemy beetle = Resources.FindObjectsOfTypeAll<Enemy>().First(e => e.name == "Beetle" && !e.gameObject.activeInHierarchy);
+		foreach (Vector3 at in new[] { new Vector3(410f, 0f, 318f), new Vector3(412f, 0f, 320f) })
+			Object.Instantiate(beetle, at, Quaternion.identity).locationStatus = LocationStatus.IN_JUNGLE;
 		Assert.Equal(LocationStatus.IN_ELEVATOR, S("Ada").locationStatus);
 		Assert.Equal(LocationStatus.IN_ELEVATOR, S("Cy").locationStatus);
 	}

@@ -19,7 +19,7 @@ public class State_Settler_Elevator : State<Settler>
     {
         if (settler.locationStatus != LocationStatus.IN_ELEVATOR && !m_inElevator)
         {
-            if (m_elevator.GetStatus() == ElevatorStatus.MOVING_UP || m_elevator.GetStatus() == ElevatorStatus.MOVING_UP)
+            if (m_elevator.GetStatus() == ElevatorStatus.MOVING_UP || m_elevator.GetStatus() == ElevatorStatus.MOVING_DOWN)
             {
                 return EntityState.Idle;
             }

@@ -350,8 +350,11 @@ public class Settler : Entity
 
     public override void SwitchToKnockBack(Vector3 direction, float distance)
     {
-        SwitchState(EntityState.Knockback);
-        state_knockback.Initialize(this, direction, distance);
+        if (CanSwitchTo(EntityState.Knockback))
+        {
+            SwitchState(EntityState.Knockback);
+            state_knockback.Initialize(this, direction, distance);
+        }
     }
 
     bool CanSwitchTo(EntityState newState)

@@ -15,6 +15,7 @@ public class SettlerMoveEffect : MonoBehaviour {
 	public float yOffset = 0.5f;
 
 	private List<Animator> pool = new List<Animator>();
+	private Dictionary<GameObject, IEnumerator> disables = new Dictionary<GameObject, IEnumerator>();
 
 	void Awake()
 	{
@@ -57,7 +58,11 @@ public class SettlerMoveEffect : MonoBehaviour {
 			e.gameObject.SetActive(true);
 			e.transform.position = position+Vector3.up*yOffset;
 			e.SetTrigger("Move");
-			StartCoroutine(Disable(animationTime, e.gameObject));
+			if (disables.ContainsKey(e.gameObject)) {
+				StopCoroutine(disables[e.gameObject]);
+			}
+			disables[e.gameObject] = Disable(animationTime, e.gameObject);
+			StartCoroutine(disables[e.gameObject]);
 		}
 	}
 

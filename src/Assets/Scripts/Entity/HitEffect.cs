@@ -23,7 +23,7 @@ public class HitEffect : MonoBehaviour {
         var newEffect =
             (Instantiate(
                 m_effectPrefab,
-                transform.position + effectOffset,
+                transform.position + effectOffset + Vector3.up * YOffset,
                 Quaternion.Euler(euler)
             )) as GameObject;
 

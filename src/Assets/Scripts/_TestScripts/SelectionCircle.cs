@@ -12,7 +12,10 @@ public class SelectionCircle : MonoBehaviour
 
     void Update()
     {
-        highlightCircle.transform.rotation = Quaternion.Euler(Vector3.up * 180f);
+        if (highlightCircle != null)
+        {
+            highlightCircle.transform.rotation = Quaternion.Euler(Vector3.up * 180f);
+        }
     }
 
     public void SetState(bool active)

@@ -91,6 +91,7 @@ public class Routine_Travel : Routine
         if (distance <= targetRange)
         {
             Succeed();
+            return;
         }
 
         Vector3 target = path[targetIndex];

@@ -134,6 +134,13 @@ public class GatheringTests
 		before = Object.FindObjectsOfType<Enemy>().Select(e => e.GetInstanceID()).ToArray();
 		for (int i = 0; i < 12; i++) sound.SpawnEnemy(cy.transform);
 		Assert.All(Object.FindObjectsOfType<Enemy>().Where(e => !before.Contains(e.GetInstanceID())), e => Assert.False(OnScreen(cameras.islandCamera, e.transform.position)));
+
+		// With every spawner in view, noise calls no group at all.
+		BeetleSpawner seen = Object.FindObjectsOfType<BeetleSpawner>().First(b => OnScreen(cameras.islandCamera, b.transform.position));
+		foreach (BeetleSpawner b in Object.FindObjectsOfType<BeetleSpawner>()) b.transform.position = seen.transform.position;
+		int enemies = Object.FindObjectsOfType<Enemy>().Length;
+		sound.SpawnEnemy(cy.transform);
+		Assert.Equal(enemies, Object.FindObjectsOfType<Enemy>().Length);
 	}
 
 	[Fact]

@@ -82,7 +82,7 @@ public class SoundLevelController : MonoBehaviour
 			StaticAudioPlayer.PlaySound(MiscSounds.BEAR_SPAWN, pos, 1.0f, 1.0f);
 			SpawnEnemyGroup(enemyGroups[UnityEngine.Random.Range(0, enemyGroups.Length)], pos, soundTransform);
 		}
-		else
+		else if (Array.Exists(beetleSpawners, spawner => { Vector3 v = Camera.main.WorldToViewportPoint(spawner.transform.position); return !(v.z > 0 && v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1); }))
 		{
 			SpawnEnemy(soundTransform);
 		}

@@ -234,4 +234,16 @@ public class DayNightTests
 		Session.Then("wait 15");
 		Assert.Equal(2, effects.Sum(p => p.playCount)); // one wave of two, however long they stay
 	}
+
+	[Fact]
+	public void SpawnerFinishesAWaveThatTakesLongerThanItsWaitBetweenSpawns()
+	{
+		Session.Play(1);
+		BeetleSpawner spawner = Object.FindObjectsOfType<BeetleSpawner>().OrderBy(b => b.transform.position.x).Last();
+		spawner.waitBetweenSpawns = 0.7f;
+		int before = Enemies(LocationStatus.IN_JUNGLE).Length;
+		Session.Find<Settler>(x => !x.IsIncapacitated()).transform.position = spawner.transform.position + Vector3.right;
+		Session.Then("wait 3");
+		Assert.Equal(before + 2, Enemies(LocationStatus.IN_JUNGLE).Length);
+	}
 }

@@ -111,7 +111,7 @@ public class BeetleSpawner : MonoBehaviour {
         canSpawn = false;
         waitingToSpawn = true;
         yield return new WaitForSeconds(initialSpawnDelay);
-        StartCoroutine(SpawnBeetle());
+        yield return StartCoroutine(SpawnBeetle());
         yield return new WaitForSeconds(waitBetweenSpawns);
         waitingToSpawn = false;
         StopAllCoroutines();

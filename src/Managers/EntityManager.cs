@@ -36,7 +36,7 @@ public class EntityManager : MonoBehaviour {
     }
 
     public List<Entity> GetAllEntitesOfType(EntityType type) {
-        return dictionary[type];
+        return dictionary.ContainsKey(type) ? dictionary[type] : new List<Entity>();
     }
 
     public bool IsEnemiesOnIslandDead() {

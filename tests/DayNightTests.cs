@@ -51,10 +51,12 @@ public class DayNightTests
 	public void NightRaidersLandEatTwoFoodEscapeWithItAndFlyOff()
 	{
 		StartNight();
+		Transform[] points = Object.FindObjectOfType<IslandEnemySpawner>().GetComponentsInChildren<Transform>().Where(t => t.tag == "SpawnPoint").ToArray();
+		Vector3[] placed = points.Select(p => p.position).ToArray();
 		Session.Then("wait 3");
 		Enemy[] first = Enemies(LocationStatus.ON_ISLAND);
-		Transform[] points = Object.FindObjectOfType<IslandEnemySpawner>().GetComponentsInChildren<Transform>().Where(t => t.tag == "SpawnPoint").ToArray();
 		Assert.Equal(2, first.Length);
+		Assert.Equal(placed, points.Select(p => p.position)); // spawning leaves the spawn points where they are
 		Assert.All(first, e => Assert.True(e.currentStateName == EntityState.Fly && e.transform.position.y > 65f
 			&& points.Any(p => Vector2.Distance(new Vector2(p.position.x, p.position.z), new Vector2(e.transform.position.x, e.transform.position.z)) < 15f)));
 		Session.Then("wait 8");

@@ -131,10 +131,10 @@ public class IslandEnemySpawner : MonoBehaviour
 				Transform point = GetRandomSpawnpoint();
 				for (enemySum = 0; enemySum < group.count; enemySum++)
 				{
-					point.position += new Vector3(UnityEngine.Random.Range(-6,6), UnityEngine.Random.Range(-3,5), UnityEngine.Random.Range(-6, 6));
+					Vector3 spawnPos = point.position + new Vector3(UnityEngine.Random.Range(-6,6), UnityEngine.Random.Range(-3,5), UnityEngine.Random.Range(-6, 6));
 					point.LookAt(StorageManager.instance.GetStoragePosition(), Vector3.up);
 					point.rotation = new Quaternion(0, point.rotation.y, 0, point.rotation.w);
-					GameObject enemy = Instantiate(group.EnemyPrefab, point.position, point.rotation) as GameObject;
+					GameObject enemy = Instantiate(group.EnemyPrefab, spawnPos, point.rotation) as GameObject;
 					Enemy raidingBeetle = enemy.GetComponent<Enemy>();
 					raidingBeetle.RaidStorage();
 				}

@@ -220,7 +220,7 @@ public class DayNightTests
 	}
 
 	[Fact]
-	public void SpawnerIgnoresADownedSettlerAndSpawnsOnceWhileSettlersStay()
+	public void SpawnerIgnoresADownedSettlerSpawnsNothingWhileInactiveAndOnceWhileSettlersStay()
 	{
 		Session.Play(1);
 		BeetleSpawner spawner = Object.FindObjectsOfType<BeetleSpawner>().OrderBy(b => b.transform.position.x).Last();
@@ -232,7 +232,11 @@ public class DayNightTests
 		Assert.Equal(0, effects.Sum(p => p.playCount));
 
 		downed.transform.position = home;
+		spawner.SetActive(false);
 		Session.Find<Settler>(x => !x.IsIncapacitated()).transform.position = spawner.transform.position + Vector3.right;
+		Session.Then("wait 3");
+		Assert.Equal(0, effects.Sum(p => p.playCount)); // set inactive, it spawns for no one
+		spawner.SetActive(true);
 		Session.Then("wait 15");
 		Assert.Equal(2, effects.Sum(p => p.playCount)); // one wave of two, however long they stay
 	}

@@ -66,7 +66,7 @@ public class BeetleSpawner : MonoBehaviour {
 
     void CheckTrigger()
     {
-        if (!waitingToSpawn)
+        if (!waitingToSpawn && m_active)
         {
             timer += Time.fixedDeltaTime;
             if (timer < 1)

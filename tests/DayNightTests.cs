@@ -22,9 +22,13 @@ public class DayNightTests
 	}
 
 	[Fact]
-	public void DayTurnsToEveningAndEveningToNight()
+	public void DayTurnsToEveningOnTimeThoughPausedAndEveningToNight()
 	{
-		string day = Session.Play(1, "wait 89", "state");
+		Session.Play(1, "wait 10");
+		DayNightManager.instance.Pause();
+		Session.Then("wait 1");
+		DayNightManager.instance.Resume(); // the day runs on to its end
+		string day = Session.Then("wait 78", "state");
 		Assert.Contains(", Day, slider 0.49 (sun)", day);
 		Light sun = Named("Sun_Island").GetComponent<Light>();
 		Assert.Equal(1f, sun.intensity, 2);

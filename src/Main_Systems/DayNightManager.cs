@@ -161,7 +161,9 @@ public class DayNightManager : MonoBehaviour {
     }
     public void Resume() {
         isDayNightCycleActive = true;
-        StartCoroutine(WaitForTimeOfDayChange(0));
+        float phaseEnd = 0;
+        for(TimeOfDay toD = TimeOfDay.Day; toD <= currentTimeOfDay; toD++) phaseEnd += lightDictionary[toD].durationInSeconds;
+        StartCoroutine(WaitForTimeOfDayChange(phaseEnd - currentTime));
     }
 
     IEnumerator WaitForTimeOfDayChange(float waitSeconds) {

@@ -135,7 +135,7 @@ public class DayNightManager : MonoBehaviour {
 
      void InitiateNight() {
         IslandEnemySpawner.instance.InitiateNightWaves();
-        UpdateDayNightSensitiveObjects();
+        StartCoroutine(UpdateDayNightSensitiveObjects());
         isDayNightCycleActive = false;
     }
 

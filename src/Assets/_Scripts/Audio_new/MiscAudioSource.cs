@@ -129,12 +129,12 @@ public class MiscAudioSource
 
     public AudioSource NextSound()
     {
-        audioSource.clip = audioClips[currentIndex];
         currentIndex++;
         if (currentIndex >= audioClips.Count)
         {
             currentIndex = 0;
         }
+        audioSource.clip = audioClips[currentIndex];
         return audioSource;
     }
 

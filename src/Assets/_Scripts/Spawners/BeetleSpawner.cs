@@ -126,7 +126,7 @@ public class BeetleSpawner : MonoBehaviour {
 				Transform spawnpoint = spawnPoints[Random.Range(0, spawnPoints.Count)];
 
 
-				yield return new WaitForSeconds(0.5f);
+				yield return new WaitForSeconds(spawnInterval);
 
 				spawnEffects[spawnpoint].Play();
 

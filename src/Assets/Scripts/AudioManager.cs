@@ -39,7 +39,7 @@ public class AudioManager : MonoBehaviour {
 		source.spatialBlend = originalSource.spatialBlend;
 		source.clip = originalSource.clip;
 		source.Play();
-		Destroy(gameObject, originalSource.clip.length);
+		Destroy(gameObject, originalSource.clip.length / randomPitch);
 	}
 
 

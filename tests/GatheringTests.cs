@@ -223,6 +223,20 @@ public class GatheringTests
 	}
 
 	[Fact]
+	public void DepositIntoANearlyFullBaseStorageLeavesWhatDoesNotFitWithTheSettler()
+	{
+		Play("wait 1", "mouse 332 332", "left", "mouse 326 344", "right");
+		Settler ada = Settler("Ada");
+		WaitUntil(() => Carried(ada, ResourceType.Food) == 3, 12f);
+		Storage storage = StorageManager.instance.GetClosestBaseStorage(Vector3.zero);
+		storage.AddResource(new ResourceItem(ResourceType.Wood, storage.maxCapacity - storage.GetTotalWeight() - 1));
+		Session.Then("mouse 340 348", "right");
+		WaitUntil(() => ada.currentStateName == EntityState.Idle, 8f);
+		Assert.Equal(9, StorageManager.instance.GetTotalResourceAmount(ResourceType.Food));
+		Assert.Equal(2, Carried(ada, ResourceType.Food));
+	}
+
+	[Fact]
 	public void TheInventoryShowsTheSelectedSettlersSummedLoadAndZerosWithoutSelection()
 	{
 		Play("wait 1", "mouse 332 332", "left", "wait 0.5", "hold LeftShift", "mouse 330 336", "left", "release LeftShift", "mouse 326 344", "right");

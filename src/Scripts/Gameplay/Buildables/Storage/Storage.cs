@@ -155,6 +155,11 @@ public class Storage : MonoBehaviour
             return false;
 
         ResourceItem resource = storageToTakeFrom.GetResource(resourceToTake.type, resourceToTake.amount);
+        if (resource != null && !storageToLeaveIn.AddResource(resource))
+        {
+            storageToTakeFrom.AddResource(resource);
+            return false;
+        }
 
         if (destroyStorageOnEmpty)
         {
@@ -165,7 +170,6 @@ public class Storage : MonoBehaviour
 
         if (resource != null)
         {
-            storageToLeaveIn.AddResource(resource);
             return true;
         }
         return false;

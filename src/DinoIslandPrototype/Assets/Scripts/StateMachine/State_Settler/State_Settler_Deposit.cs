@@ -45,8 +45,8 @@ public class State_Settler_Deposit : State<Settler>
                             FlyingItemManager.instance.SpawnItem(resItem.type, CanvasPosition.Inventory, CanvasPosition.BaseStorage, x * 0.1f);
                             StaticAudioPlayer.PlayResourceUISound(x * 0.1f);
                         }
-                        inventoryStorage.TradeResources(baseStorage, inventoryStorage, resItem, false);
-                        i--;                        
+                        if (inventoryStorage.TradeResources(baseStorage, inventoryStorage, resItem, false))
+                            i--;
                     }
                 }
                 GUIManager.instance.RefreshBaseStorageStats();

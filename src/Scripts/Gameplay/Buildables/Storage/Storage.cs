@@ -131,9 +131,8 @@ public class Storage : MonoBehaviour
                 }
                 else
                 {
-                    int extraNeeded = amount - totalAmount;
                     RemoveResource(type);
-                    return new ResourceItem(type, extraNeeded);
+                    return new ResourceItem(type, totalAmount);
                 }
             }
         }

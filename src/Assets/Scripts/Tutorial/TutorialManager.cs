@@ -254,6 +254,9 @@ public class TutorialManager : MonoBehaviour
 		switch (newState) 
 		{
 		case TutorialState.GetFood:
+			if (foodSupply == null) {
+				break;
+			}
 			arrowDestination = foodSupply.transform;
 			SelectionOutline sOutline = foodSupply.GetComponent<SelectionOutline> ();
 			if (sOutline != null) {

@@ -22,7 +22,7 @@ public class GUI_Building : MonoBehaviour {
 	private BuildingMode constructionManager;
 	private GUI_Building[] guiBuildings;
 	private Button button;
-	private Text[] textComponents;
+	private Text[] textComponents = new Text[0];
 	private ToolTip tooltip;
 
 	private bool hasBeenBuilt = false;

@@ -23,7 +23,7 @@ public class SettlerInfo : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.B))
+        if (Input.GetKeyDown(KeyCode.B) && FindObjectOfType<SettlerInfoManager>() != null)
         {
             SettlerTemplate template = SettlerInfoManager.GetRandomSettlerTemplate(gender);
             Initialize(template);

@@ -136,10 +136,10 @@ public class BuildingMode : MonoBehaviour
                 m_currentBuilding = typeBuilding.transform.GetComponent<Building>();
 
                 GUIManager.instance.panelManager.SwitchPanel(PanelType.INVALID);
-            }
 
-            foreach (Building b in placedBuildings)
-                b.SetBuildMode(true);
+                foreach (Building b in placedBuildings)
+                    b.SetBuildMode(true);
+            }
             return m_currentBuilding;
         }
         return null;

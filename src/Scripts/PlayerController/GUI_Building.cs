@@ -112,6 +112,7 @@ public class GUI_Building : MonoBehaviour {
 	}
 
 	public void OnBuildingComplete() {
+		hasBeenBuilt = true;
 		foreach(GUI_Building building in guiBuildings) {
 			if (TypeIsUnlockabe(building.buildingType)) {
 				building.Unlock();

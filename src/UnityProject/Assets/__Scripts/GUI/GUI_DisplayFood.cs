@@ -175,9 +175,12 @@ public class GUI_DisplayFood : MonoBehaviour
             }
         }
 
-        if (entity == null && pool.Count > 0)
+        if (entity == null)
         {
-            entity = pool[0];
+            entity = ((GameObject)Instantiate(poolPrefab.gameObject, transform.position, poolPrefab.transform.rotation)).GetComponent<GUI_Food>();
+            entity.transform.SetParent(this.transform);
+            entity.rect.localScale = poolPrefab.rect.localScale;
+            pool.Add(entity);
         }
 
         if (entity != null)

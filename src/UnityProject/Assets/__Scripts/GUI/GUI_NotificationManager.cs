@@ -134,6 +134,7 @@ public class GUI_NotificationManager : MonoBehaviour {
 
         if (pool.Count > 0)
         {
+            activePanels.Remove(pool[0]);
             pool[0].gameObject.SetActive(true);
             return pool[0];
         }

@@ -29,6 +29,7 @@ public class ResourceItemMovement : MonoBehaviour {
             transform.position = newPos;
             this.enabled = false;
             transform.GetComponent<Animator>().enabled = true;
+            return;
         }
 
         m_acceleration += m_gravity;

@@ -90,7 +90,8 @@ public class BuildingMode : MonoBehaviour
             // Rotate to point at mousePos
             Vector3 toMouse = mousePos - m_currentBuilding.transform.position;
             toMouse.y = 0f;
-            m_currentBuilding.transform.rotation = Quaternion.LookRotation(toMouse, Vector3.up);
+            if (clickedGround)
+                m_currentBuilding.transform.rotation = Quaternion.LookRotation(toMouse, Vector3.up);
         }
         else if (clickedGround)
         {

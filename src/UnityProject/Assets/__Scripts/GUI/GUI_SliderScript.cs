@@ -24,6 +24,7 @@ public class GUI_SliderScript : MonoBehaviour
         if(currentCapacity <= 0)
         {
             slider.value = currentCapacity;
+            value = 0;
             if (slider.fillRect)
             {
                 slider.fillRect.gameObject.SetActive(false);

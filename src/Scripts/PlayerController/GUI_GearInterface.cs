@@ -12,7 +12,7 @@ public class GUI_StatItem {
 
 	public void SetText(string text, bool animate) {
 	
-		if (animate && imageAnimator != null) {
+		if (animate && imageAnimator != null && stat != null) {
 			if (text != stat.text) {
 				imageAnimator.SetTrigger("refresh");
 			}

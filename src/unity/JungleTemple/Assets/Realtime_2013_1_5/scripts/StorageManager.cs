@@ -116,6 +116,7 @@ public class StorageManager : MonoBehaviour
             }
         }
 
-        storages[0].foodPiles.UpdateStockPiles();
+        foreach (BaseStorage storage in storages)
+            storage.foodPiles.UpdateStockPiles();
     }
 }

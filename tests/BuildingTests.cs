@@ -65,6 +65,14 @@ public class BuildingTests
 		s = Then("button BuildMenuButton|button BuildTower|mouse 346 331|wait 0.5|left|state");
 		Assert.Contains("game state: Build", s);
 		Assert.Contains("building Tower(Clone): ERROR (346.0, 65.0, 331.0)", s);
+		// A build button clicked while a building is being placed starts nothing and throws nothing.
+		var log = new System.IO.StringWriter();
+		System.IO.TextWriter stderr = System.Console.Error;
+		System.Console.SetError(log);
+		try { Then("button BuildMenuButton|button BuildTower"); }
+		finally { System.Console.SetError(stderr); }
+		Assert.Equal("", log.ToString());
+		Assert.Equal(2, Object.FindObjectsOfType<Building>().Length);
 		Then("key Escape");
 	}
 

@@ -106,6 +106,9 @@ public class GUI_Building : MonoBehaviour {
 			StaticAudioPlayer.PlaySound(MiscSounds.UI_CLICK);
 
 			Building building = constructionManager.EnterBuildMode(buildingPrefab);
+			if (building == null) {
+				return;
+			}
 			building.buildingCompleteCallstack += OnBuildingComplete;
 			building.buildingPlacedCallstack += OnBuildingPlaced;
 		}

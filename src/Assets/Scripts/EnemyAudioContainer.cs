@@ -30,12 +30,12 @@ public class EnemyAudioSource
 	}
 	public AudioSource NextSound()
 	{
-		audioSource.clip = audioClips[currentIndex];
 		currentIndex++;
 		if (currentIndex >= audioClips.Count)
 		{
 			currentIndex = 0;
 		}
+		audioSource.clip = audioClips[currentIndex];
 		return audioSource;
 	}
 	public AudioSource CurrentSound()

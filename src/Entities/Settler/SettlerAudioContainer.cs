@@ -36,12 +36,11 @@ public class SettlerAudioSource
 
     public AudioSource NextSound()
     {
-        audioSource.clip = audioClips[currentIndex];
-
         currentIndex++;
         if (currentIndex >= audioClips.Count)
             currentIndex = 0;
 
+        audioSource.clip = audioClips[currentIndex];
         return audioSource;
     }
 

@@ -138,39 +138,37 @@ public class BuildingTests
 		Assert.Contains("settler Cy: ON_ISLAND (330.0, 65.0, 336.0) Idle", s);
 	}
 
-	// Ada and Cy are sent one after the other, before either is there: Ada, the nearer, gets in; Cy, coming second or
-	// called off on the way, leaves her at work.
+	// Ada and Cy are sent one after the other to a building at (345, 330), before either is there: Ada, the nearer, gets
+	// in; Cy, coming second or called off on the way, leaves her at work.
+	static string BothSentTo(BuildingType type, string then)
+	{
+		Play("wait 1");
+		Stock(ResourceType.Wood, 2);
+		Built(type, 345, 330);
+		return Then("mouse 332 332|left|mouse 345 330|right|mouse 330 336|left|mouse 345 330|right|" + then);
+	}
+
 	[Fact]
 	public void ASecondSettlerSentAlongIsTurnedAwayOrCalledOffWithoutDisturbingTheFirst()
 	{
-		const string both = "mouse 332 332|left|mouse 345 330|right|mouse 330 336|left|mouse 345 330|right";
-		Play("wait 1");
-		Stock(ResourceType.Wood, 2);
-		Built(BuildingType.Sawmill, 345, 330);
-		string s = Then(both + "|wait 5|state");
+		const string cyTurnedAway = @"settler Cy: ON_ISLAND \(34[0-4]\.\d, 65\.0, 33\d\.\d\) Idle";
+		string s = BothSentTo(BuildingType.Sawmill, "wait 5|state");
 		Assert.Contains("settler Ada: ON_ISLAND (345.0, 65.0, 328.0) Refine", s);
-		Assert.Matches(@"settler Cy: ON_ISLAND \(34[0-4]\.\d, 65\.0, 33\d\.\d\) Idle", s);
+		Assert.Matches(cyTurnedAway, s);
 
-		Play("wait 1");
-		Stock(ResourceType.Wood, 2);
-		Built(BuildingType.Sawmill, 345, 330);
-		s = Then(both + "|wait 4.2|mouse 332 340|right|state");
+		s = BothSentTo(BuildingType.Sawmill, "wait 4.2|mouse 332 340|right|state");
 		Assert.Contains("settler Ada: ON_ISLAND (345.0, 65.0, 328.0) Refine", s);
 		Assert.Matches(@"settler Cy: ON_ISLAND \(3[34]\d\.\d, 65\.0, 33[1-9]\.\d\) Travel", s);
 		Assert.True(Object.FindObjectOfType<Refinary>().Busy);
 
-		Play("wait 1");
-		Built(BuildingType.Tower, 345, 330);
-		s = Then(both + "|wait 5|state");
+		s = BothSentTo(BuildingType.Tower, "wait 5|state");
 		Assert.Contains("settler Ada: ON_ISLAND (345.0, 69.0, 330.0) Tower", s);
-		Assert.Matches(@"settler Cy: ON_ISLAND \(34[0-4]\.\d, 65\.0, 33\d\.\d\) Idle", s);
+		Assert.Matches(cyTurnedAway, s);
 		Assert.True(Object.FindObjectOfType<Tower>().busy);
 
-		Play("wait 1");
-		Built(BuildingType.Loadout, 345, 330);
-		s = Then(both + "|wait 5|state");
+		s = BothSentTo(BuildingType.Loadout, "wait 5|state");
 		Assert.Contains("settler Ada: ON_ISLAND (345.0, 65.0, 330.0) Loadout", s);
-		Assert.Matches(@"settler Cy: ON_ISLAND \(34[0-4]\.\d, 65\.0, 33\d\.\d\) Idle", s);
+		Assert.Matches(cyTurnedAway, s);
 		Assert.Contains("panel: Loadout", s);
 		s = Then("button LoadoutExit|wait 3|state");
 		Assert.Contains("settler Ada: ON_ISLAND (345.0, 65.0, 327.0) Idle", s);

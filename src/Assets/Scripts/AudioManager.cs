@@ -20,7 +20,7 @@ public class AudioManager : MonoBehaviour {
 	public static AudioSource PlayClipAtPoint(AudioClip clip, Vector3 position) {
 		GameObject gameObject = new GameObject("OneShotAudio");
 		gameObject.transform.position = position;
-		AudioSource source = (AudioSource) gameObject.AddComponent<AudioSource>();
+		AudioSource source = gameObject.AddComponent<AudioSource>();
 		source.clip = clip;
 		source.Play();
 		Destroy(gameObject, clip.length);
@@ -31,7 +31,7 @@ public class AudioManager : MonoBehaviour {
 	public static void PlaySourceAtPoint(AudioSource originalSource, Vector3 position, float minPitch = 1, float maxPitch = 1) {
 		GameObject gameObject = new GameObject("OneShotAudio");
 		gameObject.transform.position = position;
-		AudioSource source = (AudioSource) gameObject.AddComponent<AudioSource>();
+		AudioSource source = gameObject.AddComponent<AudioSource>();
 		source.outputAudioMixerGroup = originalSource.outputAudioMixerGroup;
 		float randomPitch = Random.Range(minPitch, maxPitch);
 		source.pitch = randomPitch;

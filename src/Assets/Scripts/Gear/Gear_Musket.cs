@@ -77,7 +77,6 @@ public class Gear_Musket : Gear_Weapon {
 	protected override void UpdateEffect() {
 		effectObject.transform.position = transform.position;
 		if (effectObject != null) {
-			Vector3 equiPos = transform.position;
 			RaycastHit hit;
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			if (Physics.Raycast(ray, out hit, 100, SelectionController.Mask_ground)) {

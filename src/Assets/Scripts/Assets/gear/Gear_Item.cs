@@ -128,7 +128,6 @@ public class Gear_Item : MonoBehaviour
 	{
 		if(targeting && effectObject != null)
 		{
-			Vector3 originalLocation = transform.position;
 			RaycastHit hit;
 			
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);

@@ -54,9 +54,6 @@ public class State_Settler_Elevator : State<Settler>
                 return EntityState.Idle;
             }
 
-            Vector3 slotPosition = m_slot.GetPosition();
-
-
             settler.transform.position = m_slot.GetPosition();
             m_slot.SetOccupied(settler);
             settler.elevatorSlotIndex = m_slot.GetIndex();

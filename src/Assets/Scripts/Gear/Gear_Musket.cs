@@ -49,7 +49,7 @@ public class Gear_Musket : Gear_Weapon {
 					continue;
 				}
 				
-				float distance = Vector3.Distance(entity.transform.position, transform.position);;
+				float distance = Vector3.Distance(entity.transform.position, transform.position);
 				if (distance <= shotRange+1) {
 					Vector3 direction = entity.transform.position - transform.position;
 					float angle = Vector3.Angle(direction, effectObject.transform.forward);
@@ -63,8 +63,7 @@ public class Gear_Musket : Gear_Weapon {
 							
 						GameObject burning = Instantiate(burningParticles.gameObject, entity.transform.position, burningParticles.transform.rotation) as GameObject;
 						burning.transform.SetParent(entity.transform);
-						ParticleSystem temp = burning.GetComponent<ParticleSystem>();
-						temp.Play();
+						burning.GetComponent<ParticleSystem>().Play();
 						Destroy(burning, dot.tickCount + 2);
 					}
 				}

@@ -29,8 +29,7 @@ public class State_Entity_Ability<T> : State<T>
             }
             else if (entity is Settler)
             {
-                Settler s = entity as Settler;
-                s.animController.SetAnimation(SettlerAnimationStates.Walking);
+                entity.animController.SetAnimation(SettlerAnimationStates.Walking);
             }
         }
     }

@@ -97,8 +97,7 @@ public class Entity : MonoBehaviour {
     public virtual void AttackTarget(Entity target) {
         if (target == null) { return; }
         
-        int dmg = handItem.damage;
-        target.Damage(dmg);
+        target.Damage(handItem.damage);
     }
 
     public virtual void SwitchToKnockBack(Vector3 direction, float distance) {

@@ -128,8 +128,7 @@ public class Gear_Mortar : Gear_Weapon {
 			abilityCompleted = true;
 		}
 
-		Vector3 hitPosition = new Vector3();
-		hitPosition = effectObject.transform.position + Vector3.up * .25f;
+		Vector3 hitPosition = effectObject.transform.position + Vector3.up * .25f;
 		Vector3 randomOffset = Random.insideUnitSphere;
 		randomOffset.y = 0;
 		hitPosition += randomOffset * 2;

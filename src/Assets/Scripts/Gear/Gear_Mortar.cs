@@ -101,9 +101,9 @@ public class Gear_Mortar : Gear_Weapon {
 		}
 
 		if (autoAttackHitEffect != null) {
-			GameObject auto = Instantiate(autoAttackHitEffect.gameObject, target.transform.position, Quaternion.LookRotation(target.transform.position - attacker.transform.position)) as GameObject;
-			auto.SetActive(true);
-			Destroy(auto, 10);
+			GameObject hitEffect = Instantiate(autoAttackHitEffect.gameObject, target.transform.position, Quaternion.LookRotation(target.transform.position - attacker.transform.position)) as GameObject;
+			hitEffect.SetActive(true);
+			Destroy(hitEffect, 10);
 		}
 	}
 

@@ -70,11 +70,11 @@ public class SettlerSelection : MonoBehaviour
 
 		//deny cursor
 		denyTexture = new Texture2D((int)denyCursorSprite.rect.width, (int)denyCursorSprite.rect.height);
-		Color[] pixels2 = denyCursorSprite.texture.GetPixels((int)denyCursorSprite.textureRect.x, 
+		Color[] denyPixels = denyCursorSprite.texture.GetPixels((int)denyCursorSprite.textureRect.x, 
 			(int)denyCursorSprite.textureRect.y, 
 			(int)denyCursorSprite.textureRect.width, 
 			(int)denyCursorSprite.textureRect.height);
-		denyTexture.SetPixels(pixels2);
+		denyTexture.SetPixels(denyPixels);
 		denyTexture.Apply ();
 	}
 

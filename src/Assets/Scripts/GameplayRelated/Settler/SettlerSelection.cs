@@ -560,8 +560,8 @@ public class SettlerSelection : MonoBehaviour
 			return;
 		}
 
-		foreach (Settler settlers in selectedSettlers) {
-			settlers.SwitchToCollect (s);
+		foreach (Settler settler in selectedSettlers) {
+			settler.SwitchToCollect (s);
 		}
 	}
 
@@ -572,8 +572,8 @@ public class SettlerSelection : MonoBehaviour
 			return;
 		}
 
-		foreach (Settler settlers in selectedSettlers) {
-			settlers.SwitchToDeposit (s);
+		foreach (Settler settler in selectedSettlers) {
+			settler.SwitchToDeposit (s);
 		}
 	}
 

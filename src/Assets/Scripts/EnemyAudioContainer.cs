@@ -63,10 +63,10 @@ public class EnemyAudioContainer : MonoBehaviour
 	{
 		for (int i = 0; i < audioSources.Count; ++i)
 		{
-			EnemyAudioSource newSource = audioSources[i];
-			if (newSource.soundIdentifier == identifier)
+			EnemyAudioSource source = audioSources[i];
+			if (source.soundIdentifier == identifier)
 			{
-				return newSource.RandomSound();
+				return source.RandomSound();
 			}
 		}
 		return null;

@@ -112,12 +112,9 @@ public class Elevator : MonoBehaviour
     public bool StartTravel(bool up)
     {
         // Travel up or down
-        bool upNow = true;
-        bool upWas = up;
-
-        if (!upWas)
+        if (!up)
             status = ElevatorStatus.MOVING_DOWN;
-        else if (upWas == upNow)
+        else
             status = ElevatorStatus.MOVING_UP;
 
 

@@ -28,8 +28,7 @@ public class SettlerAudioSource
 
     public AudioSource RandomSound()
     {
-        int newIndex = Random.Range(0, audioClips.Count);
-        currentIndex = newIndex;
+        currentIndex = Random.Range(0, audioClips.Count);
         audioSource.clip = audioClips[currentIndex];
         return audioSource;
     }

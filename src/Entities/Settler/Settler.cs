@@ -493,7 +493,6 @@ public class Settler : Entity
         if (health <= 0 && currentStateName != EntityState.Incapacitated)
         {
             SwitchState(EntityState.Incapacitated);
-            ;
             // play scream
             var source = audioContainer.GetAudioSource(SettlerSounds.DEATHSCREAM);
             AudioManager.PlayAudioSource(source, 1f, 1f);

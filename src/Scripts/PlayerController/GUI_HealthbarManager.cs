@@ -17,13 +17,13 @@ public class HealthbarManager : MonoBehaviour {
 
 	public GUI_Healthbar_Entity AddHealthBar(Entity entity, GUI_Healthbar_Entity healthBarPrefab) {
 
-		GameObject instance = GameObject.Instantiate(healthBarPrefab.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject healthBarObject = GameObject.Instantiate(healthBarPrefab.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
 
-		if (instance != null) {
-			instance.transform.SetParent(this.transform, false);
-			instance.transform.name = "Healthbar_" + entity.transform.name;
+		if (healthBarObject != null) {
+			healthBarObject.transform.SetParent(this.transform, false);
+			healthBarObject.transform.name = "Healthbar_" + entity.transform.name;
 
-			GUI_Healthbar_Entity healthBar = instance.GetComponent<GUI_Healthbar_Entity>();
+			GUI_Healthbar_Entity healthBar = healthBarObject.GetComponent<GUI_Healthbar_Entity>();
 
 			healthBar.SetEntity(entity);
 			healthBar.SetHealth(entity.health, entity.maxHealth);

@@ -107,27 +107,27 @@ public class GUIManager : MonoBehaviour {
 
     void SetToolTipPosition() {
         if(currentToolTipText != string.Empty && !string.IsNullOrEmpty(currentToolTipText)) {
-            float guiWidth = Event.current.mousePosition.x;
-            float guiHeight = Event.current.mousePosition.y;
+            float tooltipX = Event.current.mousePosition.x;
+            float tooltipY = Event.current.mousePosition.y;
 
             Rect labelRect = GUILayoutUtility.GetRect(new GUIContent(currentToolTipText), "label");
 
             float width = labelRect.width + 10;
             float height = labelRect.height + 20;
 
-            if(guiWidth > (Screen.width / 4) * 3) {
-                guiWidth -= width;
+            if(tooltipX > (Screen.width / 4) * 3) {
+                tooltipX -= width;
             } else {
-                guiWidth += width / 4;
+                tooltipX += width / 4;
             }
 
-            if(guiHeight > (Screen.height / 4) * 3) {
-                guiHeight -= height;
+            if(tooltipY > (Screen.height / 4) * 3) {
+                tooltipY -= height;
             } else {
-                guiHeight += height;
+                tooltipY += height;
             }
 
-            GUI.TextArea(new Rect(guiWidth, guiHeight, width, height), currentToolTipText, guiStyle);
+            GUI.TextArea(new Rect(tooltipX, tooltipY, width, height), currentToolTipText, guiStyle);
         }
     }
 

@@ -41,10 +41,10 @@ public class GUI_DisplayFood : MonoBehaviour
 
         for (int i = 0; i < poolCount; i++)
         {
-            GameObject entity = (GameObject)Instantiate(poolPrefab.gameObject, transform.position, poolPrefab.transform.rotation);
-            entity.transform.SetParent(this.transform);
-            entity.SetActive(false);
-            GUI_Food food = entity.GetComponent<GUI_Food>();
+            GameObject foodObject = (GameObject)Instantiate(poolPrefab.gameObject, transform.position, poolPrefab.transform.rotation);
+            foodObject.transform.SetParent(this.transform);
+            foodObject.SetActive(false);
+            GUI_Food food = foodObject.GetComponent<GUI_Food>();
             food.rect.localScale = poolPrefab.rect.localScale;
             pool.Add(food);
         }
@@ -124,12 +124,12 @@ public class GUI_DisplayFood : MonoBehaviour
         if (activeFoods.Count > 0)
         {
             int settlersCompleting = 1;
-            int it = 0;
+            int settlerIndex = 0;
             for (int i = activeFoods.Count-1; i >= 0; i--)
             {
                 if (activeFoods[i].glowing)
                 {
-                    StartCoroutine(ForceFeedSettler(2f * settlersCompleting++, it++, activeFoods[i]));
+                    StartCoroutine(ForceFeedSettler(2f * settlersCompleting++, settlerIndex++, activeFoods[i]));
                 }
             }
         }
@@ -164,31 +164,31 @@ public class GUI_DisplayFood : MonoBehaviour
     }
     GUI_Food GetFromPool()
     {
-        GUI_Food entity = null;
+        GUI_Food food = null;
 
         foreach (var item in pool)
         {
             if (!item.gameObject.activeInHierarchy)
             {
-                entity = item;
+                food = item;
                 break;
             }
         }
 
-        if (entity == null)
+        if (food == null)
         {
-            entity = ((GameObject)Instantiate(poolPrefab.gameObject, transform.position, poolPrefab.transform.rotation)).GetComponent<GUI_Food>();
-            entity.transform.SetParent(this.transform);
-            entity.rect.localScale = poolPrefab.rect.localScale;
-            pool.Add(entity);
+            food = ((GameObject)Instantiate(poolPrefab.gameObject, transform.position, poolPrefab.transform.rotation)).GetComponent<GUI_Food>();
+            food.transform.SetParent(this.transform);
+            food.rect.localScale = poolPrefab.rect.localScale;
+            pool.Add(food);
         }
 
-        if (entity != null)
+        if (food != null)
         {
-            entity.gameObject.SetActive(true);
+            food.gameObject.SetActive(true);
         }
 
-        return entity;
+        return food;
     }
     void ReturnToPool(GUI_Food food)
     {

@@ -50,12 +50,12 @@ public class GUI_NotificationManager : MonoBehaviour {
 
         for (int i = 0; i < poolCount; i++)
         {
-            GameObject entity = (GameObject)Instantiate(notificationPanelPrefab.gameObject, transform.position, transform.rotation);
-            entity.transform.SetParent(this.transform);
-            entity.SetActive(false);
-            GUI_NotificationPanel NotificationPanel = entity.GetComponent<GUI_NotificationPanel>();
-            NotificationPanel.rect.localScale = notificationPanelPrefab.GetComponent<RectTransform>().localScale;
-            pool.Add(NotificationPanel);
+            GameObject panelObject = (GameObject)Instantiate(notificationPanelPrefab.gameObject, transform.position, transform.rotation);
+            panelObject.transform.SetParent(this.transform);
+            panelObject.SetActive(false);
+            GUI_NotificationPanel panel = panelObject.GetComponent<GUI_NotificationPanel>();
+            panel.rect.localScale = notificationPanelPrefab.GetComponent<RectTransform>().localScale;
+            pool.Add(panel);
         }
 
         storeageAttackActive = false; //Reset Storage Attack Message so it can be sent

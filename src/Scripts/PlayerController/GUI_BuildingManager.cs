@@ -5,9 +5,9 @@ public class BuidlingsBuild {
 	public BuildingType type;
 	public bool buildt;
 
-	public BuidlingsBuild(BuildingType _type, bool _bool) {
+	public BuidlingsBuild(BuildingType _type, bool _buildt) {
 		type = _type;
-		buildt = _bool;
+		buildt = _buildt;
 	} 
 }
 

@@ -272,9 +272,9 @@ public class SelectionController : MonoBehaviour {
 						continue;
 					}
 					//box selection
-					Vector3 _v = Camera.main.WorldToScreenPoint(s.transform.position);
-					_v.y = Screen.height - _v.y;
-					if(rect.Contains(_v))
+					Vector3 screenPos = Camera.main.WorldToScreenPoint(s.transform.position);
+					screenPos.y = Screen.height - screenPos.y;
+					if(rect.Contains(screenPos))
 					{
 						settlerSelection.AddSettlerToSelection(s);
 						found = true;

@@ -55,11 +55,11 @@ public class PanelManager : MonoBehaviour {
     }
     private void Start()
     {
-        foreach (var thing in panelList)
+        foreach (var connection in panelList)
         {
-            if(thing != null && thing.panel != null)
+            if(connection != null && connection.panel != null)
             {
-                thing.panel.gameObject.SetActive(true);
+                connection.panel.gameObject.SetActive(true);
             }
         }
         // Wait for load

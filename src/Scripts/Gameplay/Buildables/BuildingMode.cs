@@ -133,8 +133,8 @@ public class BuildingMode : MonoBehaviour
 
                 GameManager.SetGameState(GameState.Build, false);
 
-                GameObject typeBuilding = Instantiate(building.gameObject, Vector3.zero, building.transform.rotation) as GameObject;
-                m_currentBuilding = typeBuilding.transform.GetComponent<Building>();
+                GameObject buildingObject = Instantiate(building.gameObject, Vector3.zero, building.transform.rotation) as GameObject;
+                m_currentBuilding = buildingObject.transform.GetComponent<Building>();
 
                 GUIManager.instance.panelManager.SwitchPanel(PanelType.INVALID);
 

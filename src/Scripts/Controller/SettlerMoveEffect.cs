@@ -27,21 +27,21 @@ public class SettlerMoveEffect : MonoBehaviour {
 			Destroy(gameObject);
 		}
 
-		GameObject g1 = Instantiate(attackMoveEffectPrefab, transform.position, attackMoveEffectPrefab.transform.rotation) as GameObject;
-		g1.transform.SetParent(transform);
-		attackMoveEffect = g1.GetComponent<Animator>();
+		GameObject attackEffectObject = Instantiate(attackMoveEffectPrefab, transform.position, attackMoveEffectPrefab.transform.rotation) as GameObject;
+		attackEffectObject.transform.SetParent(transform);
+		attackMoveEffect = attackEffectObject.GetComponent<Animator>();
 	}
 
 	void Start()
 	{
-		GameObject g = new GameObject ("MoveEffectPool");
-		g.transform.parent = transform;
+		GameObject poolParent = new GameObject ("MoveEffectPool");
+		poolParent.transform.parent = transform;
 
 		for(int i =0; i < effectsInPool; i++)
 		{
 			GameObject go = Instantiate(moveEffectPrefab, new Vector3(339.69f, 65, 339.69f), moveEffectPrefab.transform.rotation) as GameObject;
 			Animator p = go.GetComponent<Animator>();
-			go.transform.parent = g.transform;
+			go.transform.parent = poolParent.transform;
 			go.SetActive(false);
 			pool.Add(p);
 		}

@@ -135,7 +135,7 @@ public class Pathfinding : MonoBehaviour {
         simplifiedPath.Add(actualTarget); 
         if(waypoints.Count > 1)
         {
-            simplifiedPath.Add((Vector3)waypoints[1].m_worldPosition);
+            simplifiedPath.Add(waypoints[1].m_worldPosition);
         }
         for(int i = 2; i < waypoints.Count-1; i++)
         {
@@ -143,7 +143,7 @@ public class Pathfinding : MonoBehaviour {
                                                waypoints[i + 1].m_gridY - waypoints[i].m_gridY);
             if(directionNew != directionOld)
             {
-                simplifiedPath.Add((Vector3)waypoints[i].m_worldPosition);
+                simplifiedPath.Add(waypoints[i].m_worldPosition);
             }
             directionOld = directionNew;
         }

@@ -49,8 +49,7 @@ public class State_Enemy_Raid : State<Enemy>
                 enemy.eatEffect.SetActive(false);
                 enemy.eatEffect.SetActive(true);
                 
-                AudioSource temp = enemy.audioContainer.GetAudioSource(EnemySounds.EAT);
-                AudioManager.PlayAudioSource(temp, 0.9f, 1.1f, true);
+                AudioManager.PlayAudioSource(enemy.audioContainer.GetAudioSource(EnemySounds.EAT), 0.9f, 1.1f, true);
                 StorageManager.instance.RemoveResource(ResourceType.Food, 2);
                 GUIManager.instance.RefreshBaseStorageStats();
                 enemy.stolenFoodMesh.SetActive(true);

@@ -31,19 +31,16 @@ public class State_Settler_Combat : State<Settler>
         if(settler.handItem.type == GearType.Musket)
         {
             settler.gear.SetMusketLine(target.transform.position);
-            AudioSource temp = settler.audioContainer.GetAudioSource(SettlerSounds.SHOT);
-            AudioManager.PlayAudioSource(temp, 0.7f, 1.3f, true);
+            AudioManager.PlayAudioSource(settler.audioContainer.GetAudioSource(SettlerSounds.SHOT), 0.7f, 1.3f, true);
         }
         else if(settler.handItem.type == GearType.Mortar)
         {
-            AudioSource temp = settler.audioContainer.GetAudioSource(SettlerSounds.MORTAR_SHOT);
-            AudioManager.PlayAudioSource(temp, 0.7f, 1.3f, true);
+            AudioManager.PlayAudioSource(settler.audioContainer.GetAudioSource(SettlerSounds.MORTAR_SHOT), 0.7f, 1.3f, true);
         }
         else
         {
             settler.gear.SetMacheteTrailActive(false);
-            AudioSource temp = settler.audioContainer.GetAudioSource(SettlerSounds.MELEE_HIT);
-            AudioManager.PlayAudioSource(temp, 0.7f, 1.3f, true);
+            AudioManager.PlayAudioSource(settler.audioContainer.GetAudioSource(SettlerSounds.MELEE_HIT), 0.7f, 1.3f, true);
         }
         attackTimer = 0;
         isTimeOK = false;

@@ -32,8 +32,7 @@ public class State_Settler_Construct : State<Settler>
     {
         if(settler.currentStateName == EntityState.Construct)
         {
-            AudioSource temp = settler.audioContainer.GetAudioSource(SettlerSounds.CONSTRUCTION_HIT);
-            AudioManager.PlayAudioSource(temp, 0.8f, 1.2f, true);
+            AudioManager.PlayAudioSource(settler.audioContainer.GetAudioSource(SettlerSounds.CONSTRUCTION_HIT), 0.8f, 1.2f, true);
         }
     }
 

@@ -27,8 +27,7 @@ public class State_Settler_Deposit : State<Settler>
             if (!depositEventSent)
             {
                 depositEventSent = true;
-                TutorialManager temp = Object.FindObjectOfType<TutorialManager>();
-                temp.DepositEvent();
+                Object.FindObjectOfType<TutorialManager>().DepositEvent();
             }
             settler.animController.SetAnimation(SettlerAnimationStates.Idle);
             Storage inventoryStorage = settler.storage;

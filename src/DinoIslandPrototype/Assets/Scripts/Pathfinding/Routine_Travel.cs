@@ -209,8 +209,7 @@ public class Routine_Travel : Routine
     {
         Vector3 dir = originalPos - entity.transform.position;
         dir.Normalize();
-        Node node = Pathfinding.GetNewNode(originalPos, dir, 5);
-        return node;
+        return Pathfinding.GetNewNode(originalPos, dir, 5);
     }
 
     bool HaveDestination()

@@ -70,8 +70,7 @@ public class Grid : MonoBehaviour {
 
     bool IsWalkable(Vector3 worldPoint)
     {
-        bool walkable = !Physics.CheckSphere(worldPoint, m_nodeRadius, m_unwalkableMask);
-        return walkable;
+        return !Physics.CheckSphere(worldPoint, m_nodeRadius, m_unwalkableMask);
     }
 
     public List<Node> GetNeighbours(Node node, int depth = 1)

@@ -74,7 +74,7 @@ public class State_Enemy_Raid : State<Enemy>
         return EntityState.None;
     }
 
-    public override void Exit(Enemy obj)
+    public override void Exit(Enemy enemy)
     {
     }
 }

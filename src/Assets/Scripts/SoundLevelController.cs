@@ -75,17 +75,21 @@ public class SoundLevelController : MonoBehaviour
 	{
 		Vector3 pos = beetleSpawners[UnityEngine.Random.Range(0, beetleSpawners.Length)].transform.position;
 
-		Vector3 screenPos = Camera.main.WorldToViewportPoint(pos);
-		bool onScreen = screenPos.z > 0 && screenPos.x > 0 && screenPos.x < 1 && screenPos.y > 0 && screenPos.y < 1;
-		if (!onScreen)
+		if (!IsOnScreen(pos))
 		{
 			StaticAudioPlayer.PlaySound(MiscSounds.BEAR_SPAWN, pos, 1.0f, 1.0f);
 			SpawnEnemyGroup(enemyGroups[UnityEngine.Random.Range(0, enemyGroups.Length)], pos, soundTransform);
 		}
-		else if (Array.Exists(beetleSpawners, spawner => { Vector3 v = Camera.main.WorldToViewportPoint(spawner.transform.position); return !(v.z > 0 && v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1); }))
+		else if (Array.Exists(beetleSpawners, spawner => !IsOnScreen(spawner.transform.position)))
 		{
 			SpawnEnemy(soundTransform);
 		}
+	}
+
+	static bool IsOnScreen(Vector3 pos)
+	{
+		Vector3 screenPos = Camera.main.WorldToViewportPoint(pos);
+		return screenPos.z > 0 && screenPos.x > 0 && screenPos.x < 1 && screenPos.y > 0 && screenPos.y < 1;
 	}
 
 	public void SpawnEnemyGroup(EnemyGroup enemyGroup, Vector3 spawnPoint, Transform moveDestination)

@@ -41,12 +41,7 @@ public class GUI_DisplayFood : MonoBehaviour
 
         for (int i = 0; i < poolCount; i++)
         {
-            GameObject foodObject = (GameObject)Instantiate(poolPrefab.gameObject, transform.position, poolPrefab.transform.rotation);
-            foodObject.transform.SetParent(this.transform);
-            foodObject.SetActive(false);
-            GUI_Food food = foodObject.GetComponent<GUI_Food>();
-            food.rect.localScale = poolPrefab.rect.localScale;
-            pool.Add(food);
+            AddToPool().gameObject.SetActive(false);
         }
     }
     void Update()
@@ -177,10 +172,7 @@ public class GUI_DisplayFood : MonoBehaviour
 
         if (food == null)
         {
-            food = ((GameObject)Instantiate(poolPrefab.gameObject, transform.position, poolPrefab.transform.rotation)).GetComponent<GUI_Food>();
-            food.transform.SetParent(this.transform);
-            food.rect.localScale = poolPrefab.rect.localScale;
-            pool.Add(food);
+            food = AddToPool();
         }
 
         if (food != null)
@@ -188,6 +180,15 @@ public class GUI_DisplayFood : MonoBehaviour
             food.gameObject.SetActive(true);
         }
 
+        return food;
+    }
+    GUI_Food AddToPool()
+    {
+        GameObject foodObject = (GameObject)Instantiate(poolPrefab.gameObject, transform.position, poolPrefab.transform.rotation);
+        foodObject.transform.SetParent(this.transform);
+        GUI_Food food = foodObject.GetComponent<GUI_Food>();
+        food.rect.localScale = poolPrefab.rect.localScale;
+        pool.Add(food);
         return food;
     }
     void ReturnToPool(GUI_Food food)

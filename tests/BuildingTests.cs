@@ -66,12 +66,7 @@ public class BuildingTests
 		Assert.Contains("game state: Build", s);
 		Assert.Contains("building Tower(Clone): ERROR (346.0, 65.0, 331.0)", s);
 		// A build button clicked while a building is being placed starts nothing and throws nothing.
-		var log = new System.IO.StringWriter();
-		System.IO.TextWriter stderr = System.Console.Error;
-		System.Console.SetError(log);
-		try { Then("button BuildMenuButton|button BuildTower"); }
-		finally { System.Console.SetError(stderr); }
-		Assert.Equal("", log.ToString());
+		Assert.Equal("", Session.Errors(() => Then("button BuildMenuButton|button BuildTower")));
 		Assert.Equal(2, Object.FindObjectsOfType<Building>().Length);
 		Then("key Escape");
 	}

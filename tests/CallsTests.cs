@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -88,12 +87,8 @@ public class CallsTests
 	[Fact]
 	public void SmallCallsDoTheirWork()
 	{
-		var log = new StringWriter();
-		TextWriter stderr = Console.Error;
-		Console.SetError(log);
-		try { new SuperSheep().Eat(); }
-		finally { Console.SetError(stderr); }
-		Assert.Equal(new[] { "Animal eat", "Sheep eat", "SuperSheep eat" }, log.ToString().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+		string log = Session.Errors(() => new SuperSheep().Eat());
+		Assert.Equal(new[] { "Animal eat", "Sheep eat", "SuperSheep eat" }, log.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
 
 		Session.Play(1, "wait 0.2");
 

@@ -21,6 +21,17 @@ static class Session
 		return output.ToString();
 	}
 
+	// What the action writes to stderr, where Debug.Log lines go.
+	public static string Errors(System.Action action)
+	{
+		var log = new StringWriter();
+		TextWriter stderr = System.Console.Error;
+		System.Console.SetError(log);
+		try { action(); }
+		finally { System.Console.SetError(stderr); }
+		return log.ToString();
+	}
+
 	public static T Find<T>(System.Func<T, bool> where) where T : Object
 	{
 		return Object.FindObjectsOfType<T>().First(where);
